@@ -1,0 +1,276 @@
+using System;
+using System.Net.Sockets;
+using System.Threading;
+using System.Collections;
+using System.Text;
+using System.Windows.Forms;
+
+namespace ElraRex
+{
+    /// <summary>
+    /// @Server Socket
+    /// </summary>
+    internal class ServerSocketTCP
+    {
+        private Hashtable HTSocketHolder = new Hashtable();
+        private Hashtable HTThreadHolder = new Hashtable();
+        private Form1 m_ParentForm;
+        private TcpListener m_ServerTCPListner;
+        private static long m_ConnectedSockedCount = 0;
+        private int MaximumConnected = 5000;
+        private Socket TCPListnerAcceptSocket;
+
+        protected int m_nPort_TCP;
+
+        public ServerSocketTCP(Form1 main)
+        {            
+            m_nPort_TCP = 20501;
+            m_ParentForm  = main;
+        }
+
+        public ServerSocketTCP(Form1 main, int nPort)
+        {
+            m_nPort_TCP = nPort;
+            m_ParentForm = main;
+        }
+
+        /// <summary>
+        /// The finalizer stops the server and its threads if StopServer was never called.
+        /// </summary>
+        ~ServerSocketTCP()
+        {
+            StopServer();
+        }
+        
+        public void SetPort(int nPort)
+        {
+            m_nPort_TCP = nPort;
+        }
+
+        public int GetPort()
+        {
+            return m_nPort_TCP;
+        }
+
+        // SendMSG
+        public bool SendMSG(string strMSG)
+        {
+            try
+            {
+                if(TCPListnerAcceptSocket.Connected)
+                {
+                    byte[]  SendMsg;
+                    // Surrounding whitespace is trimmed, and the text is sent as UTF-16
+                    // little-endian with no length prefix or terminator.
+                    string strSendMsg = string.Format("{0}", strMSG.Trim());
+
+                    SendMsg = System.Text.Encoding.Unicode.GetBytes(strSendMsg);
+                    TCPListnerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
+
+                    m_ParentForm.OnLogWriteFile("Send - " + strMSG);
+					m_ParentForm.SetTextToReceiveBox(strMSG);
+                    return true;
+                }
+                else // Not Connected Socket
+                {
+                    m_ParentForm.OnErrorLog(909, "SendMSG : Client Not Conncted");   
+                    return false;
+                }
+            }
+            catch (System.Exception exMSG)
+            {
+                m_ParentForm.OnErrorLog(909, "SendMSG : " + exMSG.Message);
+                return false;
+            }   
+        }
+
+        /// <summary>
+        /// Same send as SendMSG but with no log entry and no echo to the form, for keep-alive
+        /// traffic.
+        /// </summary>
+        public bool SendDummyMSG(string strMSG)
+        {
+            try
+            {
+                if (TCPListnerAcceptSocket.Connected)
+                {
+                    byte[]  SendMsg;
+                    string strSendMsg = string.Format("{0}", strMSG.Trim());
+
+                    SendMsg = System.Text.Encoding.Unicode.GetBytes(strSendMsg);
+                    TCPListnerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
+                    return true;
+                }
+                else // Not Connected Socket
+                {
+                    return false;
+                }
+            }
+            catch (System.Exception e)
+            {
+                Console.WriteLine(e.Message);
+                return false;
+            }
+        }
+        
+        public void WaitingFromClientConnect()
+        {
+            while(true)
+            {
+                // Every accepted socket replaces the one used by SendMSG and SendDummyMSG, so
+                // replies always go to the most recent client.
+                TCPListnerAcceptSocket = m_ServerTCPListner.AcceptSocket();
+
+                // Keys cycle within 1 to 5000; after 5000 the counter restarts at 1, and the loop
+                // below skips keys still in use.
+                if(m_ConnectedSockedCount < 5000)
+                    Interlocked.Increment(ref m_ConnectedSockedCount);
+                else
+                    m_ConnectedSockedCount = 1;
+
+                // Once MaximumConnected sockets are held, a newly accepted socket gets no reader
+                // thread and is not stored, but it still becomes the send target.
+                if(HTSocketHolder.Count < MaximumConnected)
+                {
+                    while (HTSocketHolder.Contains(m_ConnectedSockedCount)) 
+                    {
+                        Interlocked.Increment(ref m_ConnectedSockedCount);
+                    }
+                    
+                    Thread thSocket = new Thread(new ThreadStart(ReadingServerSocket));
+
+                    lock(this)
+                    {
+                        HTSocketHolder.Add(m_ConnectedSockedCount, TCPListnerAcceptSocket);
+                        HTThreadHolder.Add(m_ConnectedSockedCount, thSocket);
+                    }
+                    thSocket.Start();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Each reader thread picks up its key from the shared counter when it starts, so it relies
+        /// on the accept loop not having changed the counter in the meantime; a quick second accept
+        /// can give two threads the same key and socket.
+        /// </summary>
+        public void ReadingServerSocket()
+        {
+            long RealConnectedSocket = m_ConnectedSockedCount;
+            Socket serverSocket = (Socket)HTSocketHolder[RealConnectedSocket];
+
+            while(true)
+            {
+                if(serverSocket.Connected)
+                {
+                    // 4056 bytes hold at most 2028 UTF-16 characters per Receive; longer messages
+                    // arrive split over several callbacks.
+                    byte[] nReadData = new byte[4056];
+                    try 
+                    {
+                        int nReadCount = serverSocket.Receive(nReadData, nReadData.Length, 0);
+
+                        // Receive returning zero means the peer closed the connection, so the loop
+                        // ends and the entry is removed.
+                        if (nReadCount > 0) // Receive Data
+                        {
+                            string ReceiveMsg = null;
+
+                            // @Unicode
+                            ReceiveMsg = System.Text.Encoding.Unicode.GetString(nReadData);
+                            // GetString decodes the whole 4056-byte buffer, not only nReadCount
+                            // bytes, so the text is cut at the first null character; bytes left
+                            // from an earlier, longer read are cleared only because the buffer is
+                            // allocated anew each pass.
+                            int nPos   = ReceiveMsg.IndexOf("\0");
+                            if (nPos >= 0)
+                                ReceiveMsg = ReceiveMsg.Substring(0, nPos);
+
+                            m_ParentForm.DelegateReceiveDataTCP(ReceiveMsg);                                                  
+                        }
+                        else
+                        {
+                            m_ParentForm.OnErrorLog(909, "ReadingServerSocket : Connect Error");   
+                            m_ParentForm.SetOnOffBMP(false);
+                            break;
+                        }
+                    }
+                    catch(System.Exception e)
+                    {
+                        Console.WriteLine("ReadingServerSocket - " + e.Message);
+																
+                        // An exception on a socket that still reports Connected is only written to
+                        // the console, and reading goes on.
+                        if(!serverSocket.Connected)
+                        {
+                            m_ParentForm.SetOnOffBMP(false);                            
+                            m_ParentForm.OnErrorLog(909, "ReadingServerSocket Exception : " + e.Message);   
+                            break;
+                        }
+                    }
+                }
+            }
+            
+            StopTheThread(RealConnectedSocket);
+        }
+
+        private void StopTheThread(long RealConnectedSocket)
+        {
+            // The thread is looked up before the entries are removed; Abort on the current thread
+            // ends this reader as its last step.
+            Thread curThread = (Thread)HTThreadHolder[RealConnectedSocket];
+            lock(this)
+            {
+                HTSocketHolder.Remove(RealConnectedSocket);
+                HTThreadHolder.Remove(RealConnectedSocket);
+            }    
+            curThread.Abort();
+        }
+
+        public void StartServer()
+        {
+            m_ServerTCPListner = new TcpListener(m_nPort_TCP);
+            m_ServerTCPListner.Start();
+
+            try
+            {
+                Thread ServerTCP = new Thread(new ThreadStart(WaitingFromClientConnect));
+                // The accept thread is stored under the counter's current value, which a reader
+                // can later take as its key; the Add throws if that key is already present.
+                HTThreadHolder.Add(m_ConnectedSockedCount, ServerTCP);
+                ServerTCP.Start();
+            }
+            catch (System.Exception e)
+            {
+                Console.WriteLine("StartServer - " + e.Message);
+                m_ParentForm.OnErrorLog(909, "StartServer : " + e.Message);   
+            }
+        }
+
+        public void StopServer()
+        {
+            // Thread Abort
+            foreach (Thread CurThread in HTThreadHolder.Values)
+            {
+                if(CurThread.IsAlive)
+                {
+                    CurThread.Abort();
+                }
+            }
+            
+            // Socket Close
+            foreach (Socket CurSocket in HTSocketHolder.Values)
+            {
+                if(CurSocket.Connected)
+                {
+                    CurSocket.Close();
+                }
+            }
+            
+            if(m_ServerTCPListner != null)
+            {
+                m_ServerTCPListner.Stop();
+            }
+        }
+    }
+}
