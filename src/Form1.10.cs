@@ -647,6 +647,87 @@ namespace ElraRex
             }   
         }
 
+        // The USB phone's events below do what their ZiPhoneX twins do, so they hand on to them.
+        private void axZiphonexusb1_DevInput(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevInputEvent e)
+        {
+            axZiPhonex1_DevInput(sender, new AxZiPhonexLib._DZiPhonexEvents_DevInputEvent(e.nInChar));
+        }
+
+        private void axZiphonexusb1_DevMicMute(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevMicMuteEvent e)
+        {
+            axZiPhonex1_DevMute(sender, new AxZiPhonexLib._DZiPhonexEvents_DevMuteEvent(e.nMuteOn));
+        }
+
+        private void axZiphonexusb1_DevMissedCall(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevMissedCallEvent e)
+        {
+            axZiPhonex1_DevMissedCall(sender, new AxZiPhonexLib._DZiPhonexEvents_DevMissedCallEvent(e.szCid));
+        }
+
+        private void axZiphonexusb1_DevPartnerBye(object sender, EventArgs e)
+        {
+            axZiPhonex1_DevPartnerBye(sender, e);
+        }
+
+        private void axZiphonexusb1_DevPickup(object sender, EventArgs e)
+        {
+            axZiPhonex1_DevAdditionFunction(sender, new AxZiPhonexLib._DZiPhonexEvents_DevAdditionFunctionEvent(4)); // Pick UP
+        }
+
+        private void axZiphonexusb1_DevTransfer(object sender, EventArgs e)
+        {
+            axZiPhonex1_DevAdditionFunction(sender, new AxZiPhonexLib._DZiPhonexEvents_DevAdditionFunctionEvent(2)); // TRANSFER
+        }
+
+        private void axZiphonexusb1_DevRecPath(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevRecPathEvent e)
+        {
+            axZiPhonex1_DevRecPath(sender, new AxZiPhonexLib._DZiPhonexEvents_DevRecPathEvent(e.szPath));
+        }
+
+        private void axZiphonexusb1_DevRecStartEnd(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevRecStartEndEvent e)
+        {
+            axZiPhonex1_DevRecStartEnd(sender, new AxZiPhonexLib._DZiPhonexEvents_DevRecStartEndEvent(e.nFlag));
+        }
+
+        private void axZiphonexusb1_DevRecStatus(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevRecStatusEvent e)
+        {
+            axZiPhonex1_DevRecStatus(sender, new AxZiPhonexLib._DZiPhonexEvents_DevRecStatusEvent(e.nStatus));
+        }
+
+        private void axZiphonexusb1_DevRedial(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevRedialEvent e)
+        {
+            axZiPhonex1_DevRedial(sender, new AxZiPhonexLib._DZiPhonexEvents_DevRedialEvent(e.szNumber));
+        }
+
+        /// <summary>
+        /// As axZiPhonex1_DevRecCodec, but the recording starts on the USB phone.
+        /// </summary>
+        private void axZiphonexusb1_DevRecCodec(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevRecCodecEvent e)
+        {
+            OnLogWriteFile("axZiphonexusb1_DevRecCodec - " + e.nCodec.ToString());
+            int nZiCodeSelect = 3;
+            switch (e.nCodec)
+            {
+                case 1:
+                    m_strRecordCodec = "G723.1";
+                    nZiCodeSelect = 1;
+                    break;
+                case 2:
+                    m_strRecordCodec = "G711U";
+                    nZiCodeSelect = 2;
+                    break;
+                case 3:
+                    m_strRecordCodec = "MSG723.1";
+                    break;
+            }
+
+            SetStartLocalRecord(nZiCodeSelect, 2);
+        }
+
+        private void axZiphonexusb1_DevSelectCodec(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevSelectCodecEvent e)
+        {
+            OnLogWriteFile("axZiphonexusb1_DevSelectCodec - " + e.nCodec.ToString());
+        }
+
         private static string SqlText(string strValue)
         {
             // Doubling each single quote keeps a value inside its '...' SQL literal, so O'Neil is

@@ -511,9 +511,9 @@ namespace ElraRex
 
         private void OnStartService()
         {
-            ServiceController[] services = ServiceController.GetServices();
             try
             {
+                ServiceController[] services = ServiceController.GetServices();
                 foreach (ServiceController service in services)
                 {
                     if (service.DisplayName.ToString() == "ElraRexService" && service.Status != ServiceControllerStatus.Running)
@@ -534,9 +534,9 @@ namespace ElraRex
 
         private void OnStopService()
         {
-            ServiceController[] services = ServiceController.GetServices();
             try
             {
+                ServiceController[] services = ServiceController.GetServices();
                 foreach (ServiceController service in services)
                 {
                     if (service.DisplayName.ToString() == "ElraRexService" && service.Status != ServiceControllerStatus.Stopped)

@@ -342,7 +342,7 @@ namespace ElraRex
 						ChangeRecordFile();
 					}
 
-					SendRecFile();
+					DevCloseRecordFile();
 	#endregion
 					break;
 				case 1: //record start
@@ -717,6 +717,8 @@ namespace ElraRex
 		/// The received data is marshalled to the UI thread with Invoke, which blocks the socket
 		/// thread until ReceiveDataTCP returns.
 		/// </summary>
+		private delegate void DelegateTCPReceiveData(string strReceiveData);
+
 		public void DelegateReceiveDataTCP(string strReceiveData)
 		{
 			DelegateTCPReceiveData receiveTCPDATA =

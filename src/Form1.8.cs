@@ -11,17 +11,6 @@ namespace ElraRex
 	public partial class Form1 : System.Windows.Forms.Form
 	{
 		/// <summary>
-		/// Doubles single quotes so a value cannot end its quoted SQL literal; null becomes an
-		/// empty string so every concatenated field stays quoted.
-		/// </summary>
-		private static String SqlEscape(String strValue)
-		{
-			if (strValue == null)
-				return "";
-			return strValue.Replace("'", "''");
-		}
-
-		/// <summary>
 		/// Answers an inbound call: lifts the handset, starts recording, and reports either a
 		/// manual answer (ANPH, with the log row updated) or an auto answer (ATCL, with no database
 		/// write).
@@ -742,11 +731,9 @@ namespace ElraRex
 				m_nRecordingFailedCount = 0;
 				GetWindowTime(ref m_strRecStartDate, ref m_strRecStartTime);
 				DateTime dtNow = DateTime.Now;
-				// The date folder is rebuilt here with a fixed C:\ZiPhone\ root, while
-				// GetRecordPath takes the drive from the system directory; the two must agree or
-				// Substring cuts the wrong prefix, and a path shorter than the prefix throws into
-				// the catch below.
-				String strPath = "C:\\ZiPhone\\" + String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + "\\";						
+				// The date folder is the one GetRecordPath gave the recording, on the system drive;
+				// a path shorter than that prefix throws into the catch below.
+				String strPath = GetRecordPath();
 				// The file name is taken from the control's path and overwrites
 				// m_strRecordFileName, so later Rec_Name updates and the HKON update use this
 				// value rather than the one built from the call start time.

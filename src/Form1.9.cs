@@ -24,7 +24,7 @@ namespace ElraRex
 
                 GetWindowTime(ref m_strRecEndDate, ref m_strRecEndTime);
                 DateTime ThisDay = DateTime.Now;
-                string strTempNowFolder = String.Format("C:\\ZiPhone\\{0:0000}{1:00}{2:00}", ThisDay.Year, ThisDay.Month, ThisDay.Day) + "\\";
+                string strTempNowFolder = GetRecordPath();
                 string strRecordFile = e.szRecordRFile.Substring(strTempNowFolder.Length);
                 
 		        if(1 == e.nEvent)
@@ -141,6 +141,42 @@ namespace ElraRex
                 OnLogWriteFile("DevCloseRecordFile - Exception(out) : " + ex.Message);
             }
         }
+
+        /// <summary>
+        /// Renames the local recording to the name the CRM asked for, in the record folder, and
+        /// reports CRFN with L as the phone-memory rename reports it with M. On success the file
+        /// fields name the renamed file, so the upload sends it and it is not renamed twice.
+        /// </summary>
+        private void ChangeRecordFile()
+        {
+            string strRet = "F";
+            string strOldName = m_strRecordFileName;
+            try
+            {
+                // MONO_IOMAP does not map backslashes in File.Move.
+                string strOldPath = (m_strRecordLocalPath + m_strRecordFileName).Replace('\\', Path.DirectorySeparatorChar);
+                string strNewPath = (m_strRecordLocalPath + m_strChangeRecordFileName).Replace('\\', Path.DirectorySeparatorChar);
+                File.Move(strOldPath, strNewPath);
+                strRet = "S";
+            }
+            catch (Exception ex)
+            {
+                OnLogWriteFile("ChangeRecordFile Exception - " + ex.Message);
+            }
+
+            m_strCommandTemp = "CRFN|" + m_strMessageVersion + "|";
+            m_strSendMessage = "|" + strOldName + "|" + m_strChangeRecordFileName + "|" + strRet + "|L";
+            ServerSendMessage(m_strCommandTemp, m_strSendMessage, 14);
+
+            if (strRet.CompareTo("S") == 0)
+            {
+                m_strRecordFileName = m_strChangeRecordFileName;
+                m_strRecordFullPath = m_strRecordLocalPath + m_strRecordFileName;
+                m_strChangeRecordFileName = "";
+            }
+        }
+
+        public delegate void DelegateDevCloseRecordFile();
 
         public void DevCloseRecordFile()
         {
@@ -753,6 +789,41 @@ namespace ElraRex
                 OnStopService();
                 OnCloseElraRex();
             }
+        }
+
+        // The menu button opens the tray menu at the bar: above the button when the bar is docked
+        // at the bottom of the screen, below it when docked at the top.
+        private void btnMenu_Click(object sender, EventArgs e)
+        {
+            if (Top < Screen.PrimaryScreen.WorkingArea.Top + Screen.PrimaryScreen.WorkingArea.Height / 2)
+            {
+                contextMenuStrip1.Show(btnMenu, new System.Drawing.Point(0, btnMenu.Height), ToolStripDropDownDirection.BelowRight);
+            }
+            else
+            {
+                contextMenuStrip1.Show(btnMenu, new System.Drawing.Point(0, 0), ToolStripDropDownDirection.AboveRight);
+            }
+        }
+
+        // The button has one image, so its back colour shows hover and press.
+        private void btnMenu_MouseDown(object sender, MouseEventArgs e)
+        {
+            btnMenu.BackColor = System.Drawing.Color.Gray;
+        }
+
+        private void btnMenu_MouseUp(object sender, MouseEventArgs e)
+        {
+            btnMenu.BackColor = System.Drawing.Color.DimGray;
+        }
+
+        private void btnMenu_MouseEnter(object sender, EventArgs e)
+        {
+            btnMenu.BackColor = System.Drawing.Color.DimGray;
+        }
+
+        private void btnMenu_MouseLeave(object sender, EventArgs e)
+        {
+            btnMenu.BackColor = System.Drawing.Color.Black;
         }
 
         private void axIrLinkMedia1_DevIsRecording(object sender, AxIRLINKMEDIALib._DIrLinkMediaEvents_DevIsRecordingEvent e)

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Threading;
+using MYClass;
 
 namespace ElraRex
 {

@@ -1,0 +1,20 @@
+using System.Runtime.InteropServices;
+
+namespace ElraRex
+{
+    /// <summary>
+    /// The Win32 SYSTEMTIME structure that SetSystemTime takes, in UTC.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct SYSTEMTIME
+    {
+        public ushort wYear;
+        public ushort wMonth;
+        public ushort wDayOfWeek;
+        public ushort wDay;
+        public ushort wHour;
+        public ushort wMinute;
+        public ushort wSecond;
+        public ushort wMilliseconds;
+    }
+}
