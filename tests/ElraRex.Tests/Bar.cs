@@ -75,6 +75,11 @@ namespace ElraRex.Tests
             get { return process.WaitForExit(0); }
         }
 
+        public void WaitForExit()
+        {
+            Assert.True(process.WaitForExit(20000), "the bar did not end:\n" + Output);
+        }
+
         public string Output
         {
             get { lock (output) return output.ToString(); }
@@ -116,9 +121,18 @@ namespace ElraRex.Tests
         }
 
         /// <summary>
+        /// Waits for the next CRM message of that command whose fields, after the version and
+        /// the message number, begin with these.
+        /// </summary>
+        public Match Expect(string command, string fields)
+        {
+            return ExpectPattern(command + @"\|[^|]*\|\d{5}" + Regex.Escape(fields));
+        }
+
+        /// <summary>
         /// Waits for the next CRM message that matches, after those already expected.
         /// </summary>
-        public Match Expect(string pattern, int seconds = 20)
+        public Match ExpectPattern(string pattern, int seconds = 20)
         {
             DateTime until = DateTime.Now.AddSeconds(seconds);
             while (true)
@@ -207,7 +221,7 @@ namespace ElraRex.Tests
             {
                 Device("axZiPhonex1 DevConnect 1 201");
                 Device("axZiPhonex1 DevfwVerCheck 2.1");
-                Expect(@"ZSET\|1\.0\|\d{5}\|101\|");
+                Expect("ZSET", "|101|");
             }
         }
 

@@ -1,0 +1,44 @@
+using System.IO;
+using Xunit;
+
+namespace ElraRex.Tests
+{
+    public class StartTests
+    {
+        [Fact]
+        public void ListensOnTheSettingsPortAndAnswersNsetBeforeZset()
+        {
+            using (var bar = new Bar())
+            {
+                bar.Send("CLNB|1.0|00001|0212345678||");
+                bar.Expect("NSET", "");
+            }
+        }
+
+        [Fact]
+        public void ZsetWritesThePhonesNumberAndAddressToSettings()
+        {
+            using (var bar = new Bar())
+            {
+                bar.LogIn();
+                string settings = File.ReadAllText(Path.Combine(bar.Dir, "settings.txt"));
+                Assert.Contains("MyPhoneNo=201", settings);
+                Assert.Contains("MyPhoneIP=127.0.0.1", settings);
+                Assert.Contains("FWVer=2.1", settings);
+                Assert.Contains("SocketPort_Server=" + bar.CrmPort, settings);
+            }
+        }
+
+        [Fact]
+        public void ClszSendsZoutAndEndsTheProgram()
+        {
+            using (var bar = new Bar())
+            {
+                bar.LogIn();
+                bar.Send("CLSZ|1.0|00002");
+                bar.Expect("ZOUT", "|105");
+                bar.WaitForExit();
+            }
+        }
+    }
+}
