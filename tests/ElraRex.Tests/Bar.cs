@@ -25,7 +25,7 @@ namespace ElraRex.Tests
         public readonly int CrmPort = FreePort();
         public readonly int DevicePort = FreePort();
         readonly HttpListener updateServer = new HttpListener();
-        readonly Process process;
+        Process process;
         readonly StringBuilder output = new StringBuilder();
         readonly StringBuilder received = new StringBuilder();
         int receivedSeen;
@@ -50,6 +50,15 @@ namespace ElraRex.Tests
             updateServer.Start();
             new Thread(() => ServeVersion(remoteVersion)) { IsBackground = true }.Start();
 
+            Start();
+            if (connect)
+            {
+                Connect();
+            }
+        }
+
+        void Start()
+        {
             var start = new ProcessStartInfo("mono", "\"" + Path.Combine(Dir, "ElraRex.exe") + "\"")
             {
                 WorkingDirectory = Dir,
@@ -64,10 +73,26 @@ namespace ElraRex.Tests
             process.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
-            if (connect)
+        }
+
+        /// <summary>
+        /// Ends the bar as a crash would and starts it again in the same folder.
+        /// </summary>
+        public void Restart()
+        {
+            process.Kill();
+            process.WaitForExit(10000);
+            crm.Close();
+            crm = null;
+            deviceWriter = null;
+            lock (received)
             {
-                Connect();
+                received.Clear();
+                receivedSeen = 0;
             }
+
+            Start();
+            Connect();
         }
 
         public bool HasExited
