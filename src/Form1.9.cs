@@ -151,11 +151,11 @@ namespace ElraRex
         {
             string strRet = "F";
             string strOldName = m_strRecordFileName;
+            // In this system's form: MONO_IOMAP does not map backslashes in File.Move.
+            string strOldPath = (m_strRecordLocalPath + m_strRecordFileName).Replace('\\', Path.DirectorySeparatorChar);
+            string strNewPath = (m_strRecordLocalPath + m_strChangeRecordFileName).Replace('\\', Path.DirectorySeparatorChar);
             try
             {
-                // MONO_IOMAP does not map backslashes in File.Move.
-                string strOldPath = (m_strRecordLocalPath + m_strRecordFileName).Replace('\\', Path.DirectorySeparatorChar);
-                string strNewPath = (m_strRecordLocalPath + m_strChangeRecordFileName).Replace('\\', Path.DirectorySeparatorChar);
                 File.Move(strOldPath, strNewPath);
                 strRet = "S";
             }
@@ -171,7 +171,7 @@ namespace ElraRex
             if (strRet.CompareTo("S") == 0)
             {
                 m_strRecordFileName = m_strChangeRecordFileName;
-                m_strRecordFullPath = m_strRecordLocalPath + m_strRecordFileName;
+                m_strRecordFullPath = strNewPath;
                 m_strChangeRecordFileName = "";
             }
         }
