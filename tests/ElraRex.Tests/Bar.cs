@@ -250,6 +250,17 @@ namespace ElraRex.Tests
             }
         }
 
+        /// <summary>
+        /// Runs an X tool (xdotool, xwininfo) on the display and gives what it printed.
+        /// </summary>
+        public static string X(string tool, string arguments)
+        {
+            var process = Process.Start(new ProcessStartInfo(tool, arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            return output;
+        }
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);

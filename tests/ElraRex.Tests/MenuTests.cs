@@ -1,4 +1,3 @@
-using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
@@ -10,19 +9,11 @@ namespace ElraRex.Tests
     /// </summary>
     public class MenuTests
     {
-        static string X(string tool, string arguments)
-        {
-            var process = Process.Start(new ProcessStartInfo(tool, arguments) { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = process.StandardOutput.ReadToEnd();
-            process.WaitForExit();
-            return output;
-        }
-
         static void Click(int x, int y)
         {
-            X("xdotool", "mousemove " + x + " " + y);
+            Bar.X("xdotool", "mousemove " + x + " " + y);
             Thread.Sleep(300);
-            X("xdotool", "click 1");
+            Bar.X("xdotool", "click 1");
             Thread.Sleep(700);
         }
 
@@ -33,7 +24,7 @@ namespace ElraRex.Tests
             for (int i = 0; i < 3; i++)
             {
                 Click(118, buttonY);
-                Match menu = Regex.Match(X("xwininfo", "-root -children"), @"\(has no name\): \(\)  (\d+)x(\d+)\+102\+(\d+)");
+                Match menu = Regex.Match(Bar.X("xwininfo", "-root -children"), @"\(has no name\): \(\)  (\d+)x(\d+)\+102\+(\d+)");
                 if (menu.Success)
                 {
                     return menu;
@@ -46,7 +37,7 @@ namespace ElraRex.Tests
 
         static int BarTop()
         {
-            return int.Parse(Regex.Match(X("xdotool", "search --name ^ElraRex$ getwindowgeometry"), @"Position: \d+,(\d+)").Groups[1].Value);
+            return int.Parse(Regex.Match(Bar.X("xdotool", "search --name ^ElraRex$ getwindowgeometry"), @"Position: \d+,(\d+)").Groups[1].Value);
         }
 
         [Fact]

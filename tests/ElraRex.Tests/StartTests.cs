@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading;
 using Xunit;
 
 namespace ElraRex.Tests
@@ -12,6 +13,22 @@ namespace ElraRex.Tests
             {
                 bar.Send("CLNB|1.0|00001|0212345678||");
                 bar.Expect("NSET", "");
+            }
+        }
+
+        [Fact]
+        public void NewerVersionAsksThenStartsTheUpdaterAndEnds()
+        {
+            using (var bar = new Bar("9.9", false))
+            {
+                for (int i = 0; i < 50 && Bar.X("xwininfo", "-root -children").Contains("\"ElraRex update\"") == false; i++)
+                {
+                    Thread.Sleep(200);
+                }
+
+                Bar.X("xdotool", "key Return");
+                bar.ExpectOutput("AutoUpgrade stand-in started");
+                bar.WaitForExit();
             }
         }
 
