@@ -33,7 +33,7 @@ namespace ElraRex.Tests
         StreamReader deviceReader;
         StreamWriter deviceWriter;
 
-        public Bar(string remoteVersion = Version, bool connect = true)
+        public Bar(string remoteVersion = Version, bool connect = true, string settings = "")
         {
             string programDir = typeof(Bar).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "ProgramDir").Value;
             Dir = Path.Combine(Path.GetTempPath(), "elrarex-" + Guid.NewGuid().ToString("N"));
@@ -44,7 +44,7 @@ namespace ElraRex.Tests
             }
 
             int httpPort = FreePort();
-            File.WriteAllText(Path.Combine(Dir, "settings.txt"), "[Program Settings]\r\nSocketPort_Server=" + CrmPort + "\r\n");
+            File.WriteAllText(Path.Combine(Dir, "settings.txt"), "[Program Settings]\r\nSocketPort_Server=" + CrmPort + "\r\n" + settings);
             File.WriteAllText(Path.Combine(Dir, "Program_Settings.txt"), "[Program Settings]\r\nVersion=" + Version + "\r\nhttp=http://127.0.0.1:" + httpPort + "/\r\n");
             updateServer.Prefixes.Add("http://127.0.0.1:" + httpPort + "/");
             updateServer.Start();

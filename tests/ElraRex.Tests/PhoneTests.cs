@@ -44,6 +44,9 @@ namespace ElraRex.Tests
                 bar.Device("axZiPhonex1 DevCidData 0212345678");
                 bar.Expect("CIIF", "|0212345678");
                 Assert.Equal("I", bar.Db("SELECT In_Out FROM tb_log WHERE CID = '0212345678'"));
+                // Jet's words inside a value are the value's, not SQL to rewrite.
+                bar.Device("axZiPhonex1 DevCallid a'b TOP 1 index");
+                Assert.Equal("a'b TOP 1 index", bar.Db("SELECT SIP_Call_ID FROM tb_log WHERE CID = '0212345678'"));
 
                 bar.Send("ANPH|1.0|00002||");
                 bar.ExpectOutput("axZiPhonex1.SetHookTEL() = True");

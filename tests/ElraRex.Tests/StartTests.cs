@@ -35,14 +35,28 @@ namespace ElraRex.Tests
         [Fact]
         public void ZsetWritesThePhonesNumberAndAddressToSettings()
         {
-            using (var bar = new Bar())
+            using (var bar = new Bar(settings: "; other lines stay\r\n[Other]\r\nmyphoneno=kept\r\n"))
             {
                 bar.LogIn();
                 string settings = File.ReadAllText(Path.Combine(bar.Dir, "settings.txt"));
-                Assert.Contains("MyPhoneNo=201", settings);
+                Assert.Contains("; other lines stay", settings);
+                Assert.Contains("myphoneno=kept", settings);
+                Assert.True(settings.IndexOf("MyPhoneNo=201") < settings.IndexOf("[Other]"), settings);
                 Assert.Contains("MyPhoneIP=127.0.0.1", settings);
                 Assert.Contains("FWVer=2.1", settings);
                 Assert.Contains("SocketPort_Server=" + bar.CrmPort, settings);
+            }
+        }
+
+        [Fact]
+        public void ChstShowsTheSettingsWindow()
+        {
+            using (var bar = new Bar())
+            {
+                bar.LogIn();
+                bar.Send("CHST|1.0|00002");
+                bar.Expect("CHST", "");
+                Assert.Contains("\"Settings\"", Bar.X("xwininfo", "-root -children"));
             }
         }
 
