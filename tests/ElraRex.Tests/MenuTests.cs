@@ -31,7 +31,7 @@ namespace ElraRex.Tests
                 }
             }
 
-            Assert.True(false, "the menu did not open");
+            Assert.Fail("the menu did not open");
             return null;
         }
 
