@@ -713,12 +713,12 @@ namespace ElraRex
 			textBox_SendMessage.Text = strData;
 		}
 
+		private delegate void DelegateTCPReceiveData(string strReceiveData);
+
 		/// <summary>
 		/// The received data is marshalled to the UI thread with Invoke, which blocks the socket
 		/// thread until ReceiveDataTCP returns.
 		/// </summary>
-		private delegate void DelegateTCPReceiveData(string strReceiveData);
-
 		public void DelegateReceiveDataTCP(string strReceiveData)
 		{
 			DelegateTCPReceiveData receiveTCPDATA =

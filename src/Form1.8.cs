@@ -730,7 +730,6 @@ namespace ElraRex
 			{
 				m_nRecordingFailedCount = 0;
 				GetWindowTime(ref m_strRecStartDate, ref m_strRecStartTime);
-				DateTime dtNow = DateTime.Now;
 				// The date folder is the one GetRecordPath gave the recording, on the system drive;
 				// a path shorter than that prefix throws into the catch below.
 				String strPath = GetRecordPath();

@@ -23,7 +23,6 @@ namespace ElraRex
             {
 
                 GetWindowTime(ref m_strRecEndDate, ref m_strRecEndTime);
-                DateTime ThisDay = DateTime.Now;
                 string strTempNowFolder = GetRecordPath();
                 string strRecordFile = e.szRecordRFile.Substring(strTempNowFolder.Length);
                 
