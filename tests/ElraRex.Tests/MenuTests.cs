@@ -41,7 +41,7 @@ namespace ElraRex.Tests
         }
 
         [Fact]
-        public void TheButtonOpensTheMenuAndTopDocksTheBarAtTheTop()
+        public void TheButtonOpensTheMenuTopDocksTheBarAtTheTopAndCloseEndsIt()
         {
             using (var bar = new Bar())
             {
@@ -53,7 +53,12 @@ namespace ElraRex.Tests
 
                 Click(132, menuTop + 12);
                 Assert.Equal(0, BarTop());
-                Assert.Equal("33", OpenMenu(16).Groups[3].Value);
+                menu = OpenMenu(16);
+                Assert.Equal("33", menu.Groups[3].Value);
+
+                Click(132, 33 + int.Parse(menu.Groups[2].Value) - 12);
+                bar.Expect("ZOUT", "|105");
+                bar.WaitForExit();
             }
         }
     }
