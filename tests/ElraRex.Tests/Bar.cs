@@ -179,17 +179,6 @@ namespace ElraRex.Tests
         }
 
         /// <summary>
-        /// What the bar sent the CRM that no Expect has taken yet.
-        /// </summary>
-        public string Unseen()
-        {
-            lock (received)
-            {
-                return received.ToString().Substring(receivedSeen);
-            }
-        }
-
-        /// <summary>
         /// Raises a device event through the stand-ins' channel and checks that it was taken.
         /// </summary>
         public void Device(string line)
