@@ -26,10 +26,11 @@ namespace ElraRex
         /// </summary>
         public static void WriteINI(string strSection, string strKey, string strValue, string strFileName)
         {
-            List<string> lines = new List<string>(ReadFile.ReadLines(strFileName));
+            string[] fileLines = ReadFile.ReadLines(strFileName);
+            List<string> lines = new List<string>(fileLines);
             string strLine = strKey + "=" + strValue;
-            int nLine = ReadFile.FindKey(lines.ToArray(), strSection, strKey);
-            int nSection = ReadFile.FindSection(lines.ToArray(), strSection);
+            int nLine = ReadFile.FindKey(fileLines, strSection, strKey);
+            int nSection = ReadFile.FindSection(fileLines, strSection);
             if (nLine >= 0)
             {
                 lines[nLine] = strLine;
