@@ -155,7 +155,7 @@ namespace ElraRex
                     // The bell-end update uses the newest index in the database, not m_nIndexDB.
                     // It assumes no other row was inserted since ringing started.
                     nIndex = GetDBLastIndex();
-                    strQueryTemp = "UPDATE TB_LOG SET Call_End_Date = '" + SqlText(m_strBellEndDate) + "', Call_End_Time = '" + SqlText(m_strBellEndTime) + "', Bell_IN = 'F' WHERE Index = " + nIndex.ToString();
+                    strQueryTemp = "UPDATE TB_LOG SET Call_End_Date = '" + SqlText(m_strBellEndDate) + "', Call_End_Time = '" + SqlText(m_strBellEndTime) + "', Bell_IN = 'F' WHERE [Index] = " + nIndex.ToString();
                     m_CMyMdb.UpdateDB(strQueryTemp);
                     break;
             }
@@ -184,7 +184,7 @@ namespace ElraRex
             
             // Only the time of connection is stored. The date reused is the call start date set at
             // ring or dial time.
-            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlText(m_strCallStartDate) + "', Connect_Start_Time = '" + SqlText(m_strConnectStartTime) + "', Connect_End_Time = '" + SqlText(m_strConnectEndTime) + "' WHERE Index = " + m_nIndexDB;
+            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlText(m_strCallStartDate) + "', Connect_Start_Time = '" + SqlText(m_strConnectStartTime) + "', Connect_End_Time = '" + SqlText(m_strConnectEndTime) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strQuery);
 
             m_bIsCall = true;
@@ -201,7 +201,7 @@ namespace ElraRex
 
             m_strSipCallID = e.szCallid;
             
-            strQuery = "UPDATE TB_LOG SET SIP_Call_ID = '" + SqlText(m_strSipCallID) + "' WHERE Index = " + m_nIndexDB;
+            strQuery = "UPDATE TB_LOG SET SIP_Call_ID = '" + SqlText(m_strSipCallID) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strQuery);
         }
 
@@ -269,7 +269,7 @@ namespace ElraRex
                         "','"+SqlText(m_strLocalFTPServerAddr)+"','"+SqlText(m_strLocalFTPPort)+"','"+SqlText(m_strLocalFTPID)+"','"+SqlText(m_strLocalFTPPW)+"','"+SqlText(m_strRecordLocalPath)+"','"+SqlText(m_strRecordCodec)+"', 'O')";
                     m_CMyMdb.InsertDB(strQuery);
 
-                    // This makes the new outbound row the target of all later "WHERE Index =
+                    // This makes the new outbound row the target of all later "WHERE [Index] =
                     // m_nIndexDB" updates until the next hook-on.
                     m_nIndexDB = GetDBLastIndex();
 
@@ -296,7 +296,7 @@ namespace ElraRex
             m_strSendMessage = "|" + m_strCID;
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
             
-            strQuery = "UPDATE TB_LOG SET CID = '" + SqlText(m_strCID) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB;
+            strQuery = "UPDATE TB_LOG SET CID = '" + SqlText(m_strCID) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strQuery);
         }
 
@@ -422,11 +422,9 @@ namespace ElraRex
                         }
                         m_strZiphoneRecordSendResult = "516";
                         m_strZiphoneRecordCreate = "S";
-                        // This writes m_strRecordCreate, not m_strZiphoneRecordCreate, which was
-                        // set to "S" just above.
-                        strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + SqlText(m_strZiphoneRecordSendResult) + "', Rec_Ziphone_Create = '" + SqlText(m_strRecordCreate) +
+                        strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + SqlText(m_strZiphoneRecordSendResult) + "', Rec_Ziphone_Create = '" + SqlText(m_strZiphoneRecordCreate) +
                             "', Rec_Ziphone_Local_Path = '" + SqlText(m_strRecordLocalPath) + "', Rec_Ziphone_Name = '" + SqlText(m_strZiphoneRecordFileName) + "', Rec_Ziphone_Start_Date = '" +
-                            SqlText(m_strZiphoneRecStartDate) + "', Rec_Ziphone_Start_Time = '" + SqlText(m_strZiphoneRecStartTime) + "', Rec_Ziphone_IsLocal = '" + strIsLoc + "', Rec_FTP_Folder_MEM = '" + SqlText(m_strZiphoneFTPFolder) + "', Rec_Ziphone_Start = '210' WHERE Index = " + m_nIndexDB;
+                            SqlText(m_strZiphoneRecStartDate) + "', Rec_Ziphone_Start_Time = '" + SqlText(m_strZiphoneRecStartTime) + "', Rec_Ziphone_IsLocal = '" + strIsLoc + "', Rec_FTP_Folder_MEM = '" + SqlText(m_strZiphoneFTPFolder) + "', Rec_Ziphone_Start = '210' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strQuery);
                       
                         m_strCommandTemp = "RESE|" + m_strMessageVersion + "|";
@@ -506,7 +504,7 @@ namespace ElraRex
                         m_strSendMessage = "|" + m_strZiphoneRecordFileName + "|E|211|M|" + m_strRecordLocalPath;
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 2);
 
-                        strQuery = "UPDATE TB_LOG SET Rec_Ziphone_End = '211' WHERE Index = " + m_nIndexDB.ToString();
+                        strQuery = "UPDATE TB_LOG SET Rec_Ziphone_End = '211' WHERE [Index] = " + m_nIndexDB.ToString();
                         m_CMyMdb.UpdateDB(strQuery);
                     }
 
@@ -544,7 +542,7 @@ namespace ElraRex
 
                         // Connect end and agent end are both set to the local hang-up time.
                         m_strConnectEndTime = m_strAgentEndTime = m_strCallEndTime;
-                        strQuery = "UPDATE TB_LOG SET Connect_End_Time = '" + SqlText(m_strConnectEndTime) + "', HookOn_Methode = '" + SqlText(m_strHookOnMethode) + "', Call_End_Date = '" + SqlText(m_strCallEndDate) + "', Call_End_Time = '" + SqlText(m_strCallEndTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "', Rec_Name = '" + SqlText(m_strRecordFileName) + "', Transfer = '" + SqlText(m_strTransfer) + "', CallFlag = '" + SqlText(m_strCallFlag) + "', PartnerByeFlag = '" + SqlText(m_strPartnerByeFlag) + "' WHERE Index = " + m_nIndexDB;
+                        strQuery = "UPDATE TB_LOG SET Connect_End_Time = '" + SqlText(m_strConnectEndTime) + "', HookOn_Methode = '" + SqlText(m_strHookOnMethode) + "', Call_End_Date = '" + SqlText(m_strCallEndDate) + "', Call_End_Time = '" + SqlText(m_strCallEndTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "', Rec_Name = '" + SqlText(m_strRecordFileName) + "', Transfer = '" + SqlText(m_strTransfer) + "', CallFlag = '" + SqlText(m_strCallFlag) + "', PartnerByeFlag = '" + SqlText(m_strPartnerByeFlag) + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strQuery);
 
                         Console.WriteLine(strQuery);
@@ -611,7 +609,7 @@ namespace ElraRex
                         m_strCommandTemp = "ANPH|" + m_strMessageVersion + "|";
                         m_strSendMessage = "|" + m_strAnswerMethode + "|" + strCallFlag;
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
-                        strQuery = "UPDATE TB_LOG SET Answer_Methode = '" + SqlText(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlText(m_strCallStartTime) + "', Call_End_Date = '" + SqlText(m_strCallStartDate) + "', Call_End_Time = '" + SqlText(m_strCallStartTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB.ToString();
+                        strQuery = "UPDATE TB_LOG SET Answer_Methode = '" + SqlText(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlText(m_strCallStartTime) + "', Call_End_Date = '" + SqlText(m_strCallStartDate) + "', Call_End_Time = '" + SqlText(m_strCallStartTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB.ToString();
                         m_CMyMdb.UpdateDB(strQuery);
                     }
                     else if (m_strCommand.CompareTo("PUPH") == 0) // Pickup
@@ -633,7 +631,7 @@ namespace ElraRex
                             m_strCommandTemp = "ANPH|" + m_strMessageVersion + "|";
                             m_strSendMessage = "|" + m_strAnswerMethode + "|" + strCallFlag;
                             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
-                            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlText(m_strCallStartDate) + "', Answer_Methode = '" + SqlText(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlText(m_strCallStartTime) + "', Call_End_Date = '" + SqlText(m_strCallEndDate) + "', Call_End_Time = '" + SqlText(m_strCallEndTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB.ToString();
+                            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlText(m_strCallStartDate) + "', Answer_Methode = '" + SqlText(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlText(m_strCallStartTime) + "', Call_End_Date = '" + SqlText(m_strCallStartDate) + "', Call_End_Time = '" + SqlText(m_strCallStartTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB.ToString();
                             m_CMyMdb.UpdateDB(strQuery);
                         }
                         else

@@ -334,7 +334,7 @@ namespace ElraRex
         {
             long lastIndex = 0;
             // The highest index is the first row of a descending sort.
-            string result = m_CMyMdb.SelectDB_OneResult("SELECT TOP 1 index FROM tb_log ORDER BY index DESC");
+            string result = m_CMyMdb.SelectDB_OneResult("SELECT TOP 1 [Index] FROM tb_log ORDER BY [Index] DESC");
             long parsedIndex = 0;
             try
             {

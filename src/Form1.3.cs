@@ -42,7 +42,7 @@ namespace ElraRex
 
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 23);
                     Int64 nTemp = GetDBLastIndex();
-                    string strBellEndDB = "UPDATE TB_LOG SET Call_End_Date = '" + m_strBellEndDate + "', Call_End_Time = '" + m_strBellEndTime + "', Bell_IN = 'F' WHERE Index = " + nTemp.ToString();
+                    string strBellEndDB = "UPDATE TB_LOG SET Call_End_Date = '" + m_strBellEndDate + "', Call_End_Time = '" + m_strBellEndTime + "', Bell_IN = 'F' WHERE [Index] = " + nTemp.ToString();
                     m_CMyMdb.UpdateDB(strBellEndDB);
 
                     break;
@@ -76,7 +76,7 @@ namespace ElraRex
                 + "Call_Start_Date = '" + m_strCallStartDate + "', "
                 + "Connect_Start_Time = '" + m_strConnectStartTime + "', "
                 + "Connect_End_Time = '" + m_strConnectEndTime + "' "
-                + "WHERE Index = " + m_nIndexDB;
+                + "WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strTemp);
             m_bIsCall = true;
 
@@ -166,7 +166,7 @@ namespace ElraRex
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
 
             String strTemp;
-            strTemp = "UPDATE TB_LOG SET CID = '" + EscapeSqlQuote(m_strCID) + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB;
+            strTemp = "UPDATE TB_LOG SET CID = '" + EscapeSqlQuote(m_strCID) + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strTemp);
             
         }
@@ -376,7 +376,7 @@ namespace ElraRex
                         m_strZiphoneRecordCreate = "S";
                         
                         string strZiphoneCreateDB;
-                        strZiphoneCreateDB = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + m_strZiphoneRecordSendResult + "', Rec_Ziphone_Create = '" + m_strZiphoneRecordCreate + "', Rec_Ziphone_Local_Path = '" + m_strRecordLocalPath + "', Rec_Ziphone_Name = '" + EscapeSqlQuote(m_strZiphoneRecordFileName) + "', Rec_Ziphone_Start_Date = '" + m_strZiphoneRecStartDate + "', Rec_Ziphone_Start_Time = '" + m_strZiphoneRecStartTime + "', Rec_Ziphone_IsLocal = '" + isLocal + "', Rec_FTP_Folder_MEM = '" + m_strZiphoneFTPFolder + "', Rec_Ziphone_Start = '210' WHERE Index = " + m_nIndexDB;
+                        strZiphoneCreateDB = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + m_strZiphoneRecordSendResult + "', Rec_Ziphone_Create = '" + m_strZiphoneRecordCreate + "', Rec_Ziphone_Local_Path = '" + m_strRecordLocalPath + "', Rec_Ziphone_Name = '" + EscapeSqlQuote(m_strZiphoneRecordFileName) + "', Rec_Ziphone_Start_Date = '" + m_strZiphoneRecStartDate + "', Rec_Ziphone_Start_Time = '" + m_strZiphoneRecStartTime + "', Rec_Ziphone_IsLocal = '" + isLocal + "', Rec_FTP_Folder_MEM = '" + m_strZiphoneFTPFolder + "', Rec_Ziphone_Start = '210' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strZiphoneCreateDB);
                         m_strCommandTemp = "RESE|" + m_strMessageVersion + "|";
                         m_strSendMessage = "|" + m_strZiphoneRecordFileName + "|S|210|M|" + m_strRecordLocalPath;
@@ -477,7 +477,7 @@ namespace ElraRex
                         m_strSendMessage = "|" + m_strZiphoneRecordFileName + "|E|211|M|" + m_strRecordLocalPath;
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 2);
 
-                        string strRecordComplete = "UPDATE TB_LOG SET Rec_Ziphone_End = '211' WHERE Index = " + m_nIndexDB;
+                        string strRecordComplete = "UPDATE TB_LOG SET Rec_Ziphone_End = '211' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strRecordComplete);
                     }
 
@@ -516,7 +516,7 @@ namespace ElraRex
                         + "', " + "Call_End_Date = '" + m_strCallEndDate + "', " + "Call_End_Time = '" + m_strCallEndTime
                         + "', " + "Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "', " + "Rec_Name = '" + EscapeSqlQuote(m_strRecordFileName)
                         + "', " + "Transfer = '" + m_strTransfer + "', " + "CallFlag = '" + m_strCallFlag  + "', " + "PartnerByeFlag = '" + m_strPartnerByeFlag
-                        + "' WHERE Index = " + m_nIndexDB;
+                        + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(sTemp);
                         Console.WriteLine(sTemp);
                     }
@@ -575,7 +575,7 @@ namespace ElraRex
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
 
                     string strInbound;
-                    strInbound = "UPDATE TB_LOG SET Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallStartDate + "', Call_End_Time = '" + m_strCallStartTime + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB;
+                    strInbound = "UPDATE TB_LOG SET Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallStartDate + "', Call_End_Time = '" + m_strCallStartTime + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
                     m_CMyMdb.UpdateDB(strInbound);
                 }
                 else if(m_strCommand.CompareTo("PUPH") == 0)
@@ -600,7 +600,7 @@ namespace ElraRex
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
 
                         string strInbound;
-                        strInbound = "UPDATE TB_LOG SET Call_Start_Date = '" + m_strCallStartDate + "', Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallEndDate + "', Call_End_Time = '" + m_strCallEndTime + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB;
+                        strInbound = "UPDATE TB_LOG SET Call_Start_Date = '" + m_strCallStartDate + "', Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallStartDate + "', Call_End_Time = '" + m_strCallStartTime + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strInbound);
                     }
                     else

@@ -92,7 +92,7 @@ namespace ElraRex
 
 			string strSql1;
 			// Only Call_End_Time is written here, although the end date is read as well.
-			strSql1 = "UPDATE TB_LOG SET Missed_Call = '" + ToSqlText(m_strMissedCall) + "', Call_End_Time = '" + ToSqlText(m_strCallEndTime) + "', CallFlag = '" + ToSqlText(m_strCallFlag) + "' WHERE Index = " + m_nIndexDB.ToString();
+			strSql1 = "UPDATE TB_LOG SET Missed_Call = '" + ToSqlText(m_strMissedCall) + "', Call_End_Time = '" + ToSqlText(m_strCallEndTime) + "', CallFlag = '" + ToSqlText(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB.ToString();
 			m_CMyMdb.UpdateDB(strSql1);
 			// The index is advanced before OnInitialization, so this row gets no further updates
 			// after the missed call.
@@ -149,7 +149,7 @@ namespace ElraRex
 			strSql1 = "UPDATE TB_LOG SET Call_End_Time = '"  + ToSqlText(m_strCustEndTime)     + "', Call_End_Date = '" + ToSqlText(m_strCallEndDate)      + "', Connect_End_Time = '"    + ToSqlText(m_strConnectEndTime)  + "', "
 				    + "PartnerByeFlag = '" + ToSqlText(m_strPartnerByeFlag) + "', " 
 					+ "HookOn_Methode = '" + ToSqlText(m_strHookOnMethode)  + "', Cust_Phone = '"  + ToSqlText(m_strCustPhoneNo)    + "', Rec_Name = '"    + ToSqlText(m_strRecordFileName) + "', " 
-					+ "CallFlag = '"       + ToSqlText(m_strCallFlag)       + "' WHERE Index = "   + m_nIndexDB.ToString();
+					+ "CallFlag = '"       + ToSqlText(m_strCallFlag)       + "' WHERE [Index] = "   + m_nIndexDB.ToString();
 			m_CMyMdb.UpdateDB(strSql1);
 		}
 
@@ -333,7 +333,7 @@ namespace ElraRex
 
 					nMaxIndex = GetDBLastIndex();
 					strSql = "UPDATE TB_LOG SET Rec_End_Time = '" + ToSqlText(m_strRecEndTime) + "', Rec_End_Date = '" + ToSqlText(m_strRecEndDate) + "', Rec_Send_Result = '" + ToSqlText(m_strRecordSendResult) + "', "
-						   + "Rec_End = '211', Rec_IsLocal = '" + strRecEndFlag + "', Rec_Ziphone_End_Date = '" + ToSqlText(m_strZiphoneRecEndDate) + "', Rec_Ziphone_End_Time = '" + ToSqlText(m_strZiphoneRecEndTime) + "' WHERE Index = " + nMaxIndex.ToString();
+						   + "Rec_End = '211', Rec_IsLocal = '" + strRecEndFlag + "', Rec_Ziphone_End_Date = '" + ToSqlText(m_strZiphoneRecEndDate) + "', Rec_Ziphone_End_Time = '" + ToSqlText(m_strZiphoneRecEndTime) + "' WHERE [Index] = " + nMaxIndex.ToString();
 					m_CMyMdb.UpdateDB(strSql);
 
 					//녹취 파일명 변경
@@ -358,7 +358,7 @@ namespace ElraRex
 
 					strSql = "UPDATE TB_LOG SET Rec_Send_Result = '" + ToSqlText(m_strRecordSendResult) + "', Rec_Start_Date = '" + ToSqlText(m_strRecStartDate) + "', "
 						   + "Rec_Start_Time = '" + ToSqlText(m_strRecStartTime)  + "', Rec_Start = '210', Rec_Create = '" + ToSqlText(m_strRecordCreate) + "', "
-						   + "Rec_Local_Path = '" + ToSqlText(m_strRecordLocalPath) + "', Rec_Name = '" + ToSqlText(m_strRecordFileName) + "', Rec_IsLocal = '" + strRecEndFlag + "' WHERE Index = " + m_nIndexDB.ToString();
+						   + "Rec_Local_Path = '" + ToSqlText(m_strRecordLocalPath) + "', Rec_Name = '" + ToSqlText(m_strRecordFileName) + "', Rec_IsLocal = '" + strRecEndFlag + "' WHERE [Index] = " + m_nIndexDB.ToString();
 					m_CMyMdb.UpdateDB(strSql);
 	#endregion
 					break;
@@ -511,7 +511,7 @@ namespace ElraRex
 					string strSql2;
 					strSql2 = "UPDATE TB_LOG SET Call_End_Date = '" + ToSqlText(m_strCallEndDate) + "', Call_End_Time = '" + ToSqlText(m_strCallEndTime) + "', " 
 							+ "Bell_IN = '" + ToSqlText(m_strBellIN) + "', Transfer = '" + ToSqlText(m_strTransfer) + "', Trans_Mode = '" + ToSqlText(m_strTransMode) + "', "
-							+ "CallFlag = '" + ToSqlText(m_strCallFlag) + "' WHERE Index = " + m_nIndexDB.ToString();
+							+ "CallFlag = '" + ToSqlText(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB.ToString();
 					m_CMyMdb.UpdateDB(strSql2);
 					break;
 				}
@@ -566,7 +566,7 @@ namespace ElraRex
 			m_strSipCallID = e.szCallid;
 			
 			// The call ID is attached to the row that m_nIndexDB currently points at.
-			string strSql7 = "UPDATE TB_LOG SET SIP_Call_ID = '" + ToSqlText(m_strSipCallID) + "' WHERE Index = " + m_nIndexDB.ToString();
+			string strSql7 = "UPDATE TB_LOG SET SIP_Call_ID = '" + ToSqlText(m_strSipCallID) + "' WHERE [Index] = " + m_nIndexDB.ToString();
 			m_CMyMdb.UpdateDB(strSql7);
 		}
 

@@ -64,7 +64,7 @@ namespace ElraRex
 				m_strJapanCode = GetMessageAnalysis(strMessageAnalysis, ref pipe);
 				m_strJapanCIDTime = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 
-                if (m_strHTTPCharacterset.CompareTo("U") == 0)
+                if (m_strRecHTTPCharacterset.CompareTo("U") == 0)
                 {
                     m_strHTTPCharacterset = "UTF-8";
                 }

@@ -548,7 +548,7 @@ namespace ElraRex
                 if (m_bIsTelMode == true)
                 {
                     // 파일명 업데이트
-                    string strSql = "UPDATE TB_LOG SET Rec_Name = '" + SqlEscape(m_strRecordFileName) + "' WHERE Index = " + m_nIndexDB.ToString();
+                    string strSql = "UPDATE TB_LOG SET Rec_Name = '" + SqlEscape(m_strRecordFileName) + "' WHERE [Index] = " + m_nIndexDB.ToString();
                     m_CMyMdb.UpdateDB(strSql);
                     axZiPhonex1.SetDialStr(m_strCustPhoneNoTemp);
                 }
@@ -565,7 +565,7 @@ namespace ElraRex
                 if (m_bIsTelMode == true)
                 {
                     // 파일명 업데이트
-                    string strSql = "UPDATE TB_LOG SET Rec_Name = '" + SqlEscape(m_strRecordFileName) + "' WHERE Index = " + m_nIndexDB.ToString();
+                    string strSql = "UPDATE TB_LOG SET Rec_Name = '" + SqlEscape(m_strRecordFileName) + "' WHERE [Index] = " + m_nIndexDB.ToString();
                     m_CMyMdb.UpdateDB(strSql);
                     axZiphonexusb1.SetDialStr(m_strCustPhoneNoTemp);
                 }
@@ -659,7 +659,7 @@ namespace ElraRex
                                     "Call_End_Date = '" + SqlEscape(m_strCallEndDate) + "', " +
                                     "Call_End_Time = '" + SqlEscape(m_strCallEndTime) + "', " +
                                     "Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' " +
-                                    "WHERE Index = " + m_nIndexDB.ToString();
+                                    "WHERE [Index] = " + m_nIndexDB.ToString();
                     m_CMyMdb.UpdateDB(strSql);
                 }
                 else
@@ -687,7 +687,7 @@ namespace ElraRex
                                     "Call_End_Date = '" + SqlEscape(m_strCallEndDate) + "', " +
                                     "Call_End_Time = '" + SqlEscape(m_strCallEndTime) + "', " +
                                     "Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' " +
-                                    "WHERE Index = " + m_nIndexDB.ToString();
+                                    "WHERE [Index] = " + m_nIndexDB.ToString();
                     m_CMyMdb.UpdateDB(strSql);
 
                 }
@@ -742,7 +742,7 @@ namespace ElraRex
                     long idx = m_nIndexDB - 1;
                     string strSql = "UPDATE TB_LOG SET Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "', " +
                                     "Rec_Name = '" + SqlEscape(m_strRecordFileName) + "' " +
-                                    "WHERE Index = " + idx.ToString();
+                                    "WHERE [Index] = " + idx.ToString();
                     m_CMyMdb.UpdateDB(strSql);
                 }
             }
@@ -770,7 +770,7 @@ namespace ElraRex
                     long idx = m_nIndexDB - 1;
                     string strSql = "UPDATE TB_LOG SET Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "', " +
                                     "Rec_Name = '" + SqlEscape(m_strRecordFileName) + "' " +
-                                    "WHERE Index = " + idx.ToString();
+                                    "WHERE [Index] = " + idx.ToString();
                     m_CMyMdb.UpdateDB(strSql);
                 }
             }
@@ -795,7 +795,7 @@ namespace ElraRex
                         string strSql = "UPDATE TB_LOG SET Bell_IN = '" + SqlEscape(m_strBellIN) + "', " +
                                         "Transfer = '" + SqlEscape(m_strTransfer) + "', " +
                                         "Trans_Mode = '" + SqlEscape(m_strTransMode) + "' " +
-                                        "WHERE Index = " + m_nIndexDB.ToString();
+                                        "WHERE [Index] = " + m_nIndexDB.ToString();
                         m_CMyMdb.UpdateDB(strSql);
                     }
                     else
@@ -819,7 +819,7 @@ namespace ElraRex
                 {
                     string strSql = "UPDATE TB_LOG SET CID = '" + SqlEscape(m_strCID) + "', " +
                                     "Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' " +
-                                    "WHERE Index = " + m_nIndexDB.ToString();
+                                    "WHERE [Index] = " + m_nIndexDB.ToString();
                     m_CMyMdb.UpdateDB(strSql);
                 }
                 else
@@ -836,7 +836,7 @@ namespace ElraRex
                 {
                     string strSql = "UPDATE TB_LOG SET CID = '" + SqlEscape(m_strCID) + "', " +
                                     "Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' " +
-                                    "WHERE Index = " + m_nIndexDB.ToString();
+                                    "WHERE [Index] = " + m_nIndexDB.ToString();
                     m_CMyMdb.UpdateDB(strSql);
                 }
                 else
@@ -906,14 +906,14 @@ namespace ElraRex
             string strDate = "";
             string strTime = "";
 
-            // This waits until the server answers with a date or a time, trying every 100 ms with
-            // no limit. It stops when either value is non-empty. The parse below then needs both:
-            // strDate + strTime must make exactly 14 digits, yyyyMMddHHmmss.
+            // This waits until the server answers with both a date and a time, trying every 100 ms
+            // with no limit, since the parse below needs both: strDate + strTime must make exactly
+            // 14 digits, yyyyMMddHHmmss.
             do
             {
                 GetServerTime(ref strDate, ref strTime);
                 System.Threading.Thread.Sleep(100);
-            } while (strDate.Length == 0 && strTime.Length == 0);
+            } while (strDate.Length == 0 || strTime.Length == 0);
 
             string strResult = strDate + strTime;
             // Uses a fixed culture so the parse of the digit string does not depend on the agent
@@ -1151,9 +1151,10 @@ namespace ElraRex
                 // The error is logged first. Any exception while logging or sending is caught and
                 // written to the log file, so reporting an error never throws to the caller.
                 OnErrorLog(nErrorCode, strErrorMessage);
-                m_strCommandTemp = "ERRM" + '|' + m_strMessageVersion + '|';
-                m_strSendMessage = '|' + nErrorCode.ToString() + '|' + m_strErrorMessage;
-                ServerSendMessage(m_strCommandTemp, m_strSendMessage, 22);
+                // Local strings: the upload threads report errors too, beside the UI thread.
+                string strCommand = "ERRM" + '|' + m_strMessageVersion + '|';
+                string strMessage = '|' + nErrorCode.ToString() + '|' + m_strErrorMessage;
+                ServerSendMessage(strCommand, strMessage, 22);
             }
             catch (System.Exception ex)
             {

@@ -172,13 +172,15 @@ namespace ElraRex
         public bool EncryptFile(string strKey, string ReadFilename, string WriteFilename, bool bIsAscii, bool bFileChange)
         {
             bool bRet = false;
+            FileStream ReadStream = null;
+            FileStream WriteStream = null;
 
             try
             {
                 // 파일 Stream 열기
-                FileStream ReadStream = new FileStream(
+                ReadStream = new FileStream(
                     ReadFilename, FileMode.Open, FileAccess.Read, FileShare.None);
-                FileStream WriteStream = new FileStream(
+                WriteStream = new FileStream(
                     WriteFilename, FileMode.Create, FileAccess.Write);
 
                 // DES 암호화 서비스 생성
@@ -251,6 +253,12 @@ namespace ElraRex
             {
                 Console.WriteLine("EncryptFile - " + Message.Message);
             }
+            finally
+            {
+                // An error part-way leaves no file open.
+                if (ReadStream != null) ReadStream.Close();
+                if (WriteStream != null) WriteStream.Close();
+            }
 
             return bRet;
         }
@@ -258,6 +266,8 @@ namespace ElraRex
         public bool DecryptFile(string strKey, string ReadFilename, string WriteFilename, bool bIsAscii, bool bFileChange)
         {
             bool bRet = false;
+            FileStream fsInput = null;
+            StreamWriter sw = null;
 
             try
             {
@@ -276,7 +286,7 @@ namespace ElraRex
                     DesServiceProvider.IV = Encoding.UTF8.GetBytes(strKey);
                 }
 
-                FileStream fsInput = new FileStream(ReadFilename,
+                fsInput = new FileStream(ReadFilename,
                 FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite);
 
                 ICryptoTransform ctDecryptor = DesServiceProvider.CreateDecryptor();
@@ -285,7 +295,7 @@ namespace ElraRex
                     ctDecryptor , CryptoStreamMode.Read);
 
                 StreamReader sr = new StreamReader(cs);
-                StreamWriter sw = new StreamWriter(WriteFilename);
+                sw = new StreamWriter(WriteFilename);
                 sw.Write(sr.ReadToEnd());
 
                 sw.Flush();
@@ -330,6 +340,12 @@ namespace ElraRex
             catch (System.Exception Message)
             {
                 Console.WriteLine("DecryptFile - " + Message.Message);
+            }
+            finally
+            {
+                // A wrong key fails part-way; neither file is left open.
+                if (fsInput != null) fsInput.Close();
+                if (sw != null) sw.Close();
             }
 
             return bRet;
@@ -378,8 +394,14 @@ namespace ElraRex
 
             strRet = GetHttpPage(strPage, strGetData);
 
-            int nStart = strRet.IndexOf(strGetData) + strGetData.Length + 1;
-            int nEnd = strRet.IndexOf("end", nStart) - 1;
+            // A page without the key or without "end" after it, or no page at all, gives "".
+            int nKey = strRet.IndexOf(strGetData);
+            int nStart = nKey + strGetData.Length + 1;
+            int nEnd = (nKey < 0 || nStart > strRet.Length) ? -1 : strRet.IndexOf("end", nStart) - 1;
+            if (nEnd < nStart)
+            {
+                return "";
+            }
 
             Console.WriteLine(GetStringFormString(strRet, nStart, nEnd - nStart));
 
@@ -418,6 +440,7 @@ namespace ElraRex
         private string GetHttpPage(string strPage, string strGetData)
         {
             string strRet = "";
+            HttpWebResponse obj_HttpWebResponse = null;
 
             System.Console.WriteLine(strPage + ", " + strGetData);
 
@@ -445,7 +468,7 @@ namespace ElraRex
                 //request 전송 끝                          
 
                 //response 생성
-                HttpWebResponse obj_HttpWebResponse = (HttpWebResponse)obj_HttpWebRequest.GetResponse();
+                obj_HttpWebResponse = (HttpWebResponse)obj_HttpWebRequest.GetResponse();
 
                 StreamReader oReader = new StreamReader(obj_HttpWebResponse.GetResponseStream(), Encoding.GetEncoding(m_strHTTPCharacterset));
 
@@ -461,6 +484,11 @@ namespace ElraRex
                 OnErrorLog(911, Message.Message);
 
                 strRet = "";
+            }
+            finally
+            {
+                // Closing the response also closes the reader's stream, after an error too.
+                if (obj_HttpWebResponse != null) obj_HttpWebResponse.Close();
             }
 
             return strRet;
@@ -712,9 +740,10 @@ namespace ElraRex
             }
             m_bIsGetCIDForAutoAns = false;
 
-            axZiPhonePlus1.SetInstruct(164);
+            // This runs on its own thread, so the controls are called on the UI thread.
+            Invoke(new MethodInvoker(delegate { axZiPhonePlus1.SetInstruct(164); }));
             
-		    axWindowsMediaPlayer1.URL = System.Windows.Forms.Application.StartupPath + "\\ARS.wav";
+		    Invoke(new MethodInvoker(delegate { axWindowsMediaPlayer1.URL = System.Windows.Forms.Application.StartupPath + "\\ARS.wav"; }));
 		    Console.WriteLine(System.Windows.Forms.Application.StartupPath + "\\ARS.wav");
 
             for (i = 0; i < nAutoAnsTime; i++)
@@ -724,7 +753,7 @@ namespace ElraRex
 
             if (m_bIsAutoAns)
             {
-                axZiPhonePlus1.SetHookPC();
+                Invoke(new MethodInvoker(delegate { axZiPhonePlus1.SetHookPC(); }));
             }
         }
 
@@ -806,7 +835,7 @@ namespace ElraRex
                         m_strSendMessage = "|" + m_strMissedCall;
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 25);
 
-                        strSql = "UPDATE TB_LOG SET Missed_Call = '" + SqlQuote(m_strMissedCall) + "', Call_End_Time = '" + SqlQuote(m_strCallEndTime) + "', CallFlag = '" + SqlQuote(m_strCallFlag) + "' WHERE Index = " + m_nIndexDB;
+                        strSql = "UPDATE TB_LOG SET Missed_Call = '" + SqlQuote(m_strMissedCall) + "', Call_End_Time = '" + SqlQuote(m_strCallEndTime) + "', CallFlag = '" + SqlQuote(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strSql);
 
                         m_nIndexDB++;
@@ -829,7 +858,7 @@ namespace ElraRex
 
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
 
-            string strSql = "UPDATE TB_LOG SET CID = '" + SqlQuote(m_strCID) + "', Cust_Phone = '" + SqlQuote(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB;
+            string strSql = "UPDATE TB_LOG SET CID = '" + SqlQuote(m_strCID) + "', Cust_Phone = '" + SqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strSql);
 
             m_bIsGetCIDForAutoAns = true;
@@ -846,7 +875,7 @@ namespace ElraRex
 
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
 
-            string strSql = "UPDATE TB_LOG SET CID = '" + SqlQuote(m_strCID) + "', Cust_Phone = '" + SqlQuote(m_strCustPhoneNo) + "' WHERE Index = " + m_nIndexDB;
+            string strSql = "UPDATE TB_LOG SET CID = '" + SqlQuote(m_strCID) + "', Cust_Phone = '" + SqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strSql);
 
             m_bIsGetCIDForAutoAns = true;

@@ -72,7 +72,7 @@ namespace ElraRex
 				String strQuery = "UPDATE TB_LOG SET Connect_Start_Time = '" + SqlEscape(m_strConnectStartTime) + 
 						"', Answer_Methode = '" + SqlEscape(m_strAnswerMethode) +
 						"', CallFlag = '" + SqlEscape(m_strCallFlag) + 
-					"' WHERE Index = " + m_nIndexDB;
+					"' WHERE [Index] = " + m_nIndexDB;
 
 				// Updates the row at m_nIndexDB, so that index must already point at this call's
 				// row before the handset is lifted.
@@ -152,6 +152,10 @@ namespace ElraRex
 						axIrLinkMedia1.CodecSelect(m_strRecordCodec);
 					}
 			
+					// Call start, connect start and agent start share one timestamp, and the
+					// record file name is built from this call's start date and time.
+					GetWindowTime(ref m_strCallStartDate, ref m_strCallStartTime);
+
 					m_strRecordLocalPath = GetRecordPath();//1
 
 					if (m_strRecordFileName.Length == 0)
@@ -159,10 +163,6 @@ namespace ElraRex
 						m_strRecordFileName = GetRecordFileName();//2
 					}
 					m_strRecordFullPath = m_strRecordLocalPath + m_strRecordFileName;
-
-					// Call start, connect start and agent start share one timestamp, and the
-					// record file name is built from the start date and time read earlier.
-					GetWindowTime(ref m_strCallStartDate, ref m_strCallStartTime);
 
 					m_strConnectStartTime = m_strAgentStartTime = m_strCallStartTime;
 
@@ -534,7 +534,7 @@ namespace ElraRex
 
 						+ "Transfer = '" + SqlEscape(m_strTransfer) + "', "
 						+ "PartnerByeFlag = '" + SqlEscape(m_strPartnerByeFlag) + "'"
-						+ " WHERE Index = " + m_nIndexDB;
+						+ " WHERE [Index] = " + m_nIndexDB;
 
 					m_CMyMdb.UpdateDB(strQuery);
 
@@ -641,7 +641,7 @@ namespace ElraRex
 				+ "Transfer = '" + SqlEscape(m_strTransfer) + "', "
 				+ "Trans_Mode = '" + SqlEscape(m_strTransMode) + "', "
 				+ "CallFlag = '" + SqlEscape(m_strCallFlag) + "'"
-				+ " WHERE Index = " + m_nIndexDB;
+				+ " WHERE [Index] = " + m_nIndexDB;
 
 			m_CMyMdb.UpdateDB(strQuery);
 		}
@@ -666,7 +666,7 @@ namespace ElraRex
 				String strQuery = "UPDATE TB_LOG SET Transfer = '" + SqlEscape(m_strTransfer) + "'" 
 					+ ", Trans_Mode = '" + SqlEscape(m_strTransMode) + "'"
 					+ ", CallFlag = '" + SqlEscape(m_strCallFlag) + "'"
-					+ " WHERE Index = " + m_nIndexDB;
+					+ " WHERE [Index] = " + m_nIndexDB;
 
 				m_CMyMdb.UpdateDB(strQuery);
 			}
@@ -754,7 +754,7 @@ namespace ElraRex
 							+ ", Rec_Start_Time = '" + SqlEscape(m_strRecStartTime) + "'"
 							+ ", Rec_Start = '" + "210" + "'"
 							+ ", Rec_Name = '" + SqlEscape(m_strRecordFileName) + "'"
-							+ " WHERE Index = " + m_nIndexDB;
+							+ " WHERE [Index] = " + m_nIndexDB;
 
 						if (m_CMyMdb.UpdateDB(strQuery) == true)
 						{

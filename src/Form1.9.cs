@@ -222,7 +222,7 @@ namespace ElraRex
             strQuery = "UPDATE TB_LOG SET Rec_End_Date = '" + m_strRecEndDate + "', Rec_End_Time = '" + m_strRecEndTime +
                 "', Rec_End = '211', Rec_File_Upload_Date = '" + m_strFileUploadDate + "', Rec_File_Upload_Time = '" + m_strFileUploadTime +
                 "', Rec_FTP_Folder_PC = '" + (m_strLocalFTPFolder ?? "").Replace("'", "''") + "', Rec_Send_Result = '" + strUploadResult + "', Rec_IsLocal = '" + strIsLocal +
-                "' WHERE Index = " + nRecordIndex.ToString();
+                "' WHERE [Index] = " + nRecordIndex.ToString();
             m_CMyMdb.UpdateDB(strQuery);
 
             if (strUploadResult == "511")
@@ -230,9 +230,10 @@ namespace ElraRex
                 strUploadResult = "512";
             }
 
-            m_strCommandTemp = "SSRF|" + m_strMessageVersion + "|";
-            m_strSendMessage = "|" + m_strRecordFileName + "|" + strUploadResult + "|L";
-            ServerSendMessage(m_strCommandTemp, m_strSendMessage, 20);
+            // This thread builds its message in its own strings, not the fields the UI thread uses.
+            string strCommand = "SSRF|" + m_strMessageVersion + "|";
+            string strMessage = "|" + m_strRecordFileName + "|" + strUploadResult + "|L";
+            ServerSendMessage(strCommand, strMessage, 20);
             OnInitialization();
             if (m_bIsCRMConnect == false)
             {
@@ -323,6 +324,8 @@ namespace ElraRex
         private bool HttpUpload(string strFilePath, string strServerUrl, string strServerForder, string strCharterSet, string strLocation)
         {
             bool bReuslt = false;
+            FileStream oFileStream = null;
+            System.Net.WebResponse oWebRes = null;
             try
             {
                 //쿠키사용.
@@ -364,7 +367,7 @@ namespace ElraRex
                 req.Method = "POST";
 
                 //로컬 파일을 열어서
-                FileStream oFileStream = new FileStream(strFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                oFileStream = new FileStream(strFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
                 long lngUploadFileSize = oFileStream.Length;
 
@@ -383,9 +386,10 @@ namespace ElraRex
                     oSendStream.Write(yReadBuffer, 0,
                                               nFileReadLength);
                 }
+                oSendStream.Close();
 
                 //리스폰스 결과를 읽어본다.
-                System.Net.WebResponse oWebRes = req.GetResponse();
+                oWebRes = req.GetResponse();
 
                 //리스폰스 바디 가져오기(HEADER정보가 아님에 주의..)
                 Stream oReceiveStream = oWebRes.GetResponseStream(); ;
@@ -413,6 +417,13 @@ namespace ElraRex
                 Console.WriteLine("HttpUpload - Excption : " + e.Message.ToString());
                 m_strFileUploadStatus = "F";
                 bReuslt = false;
+            }
+            finally
+            {
+                // The file and the response (with its reader) are released whether the upload
+                // worked or not.
+                if (oFileStream != null) oFileStream.Close();
+                if (oWebRes != null) oWebRes.Close();
             }
              return bReuslt;
         }
@@ -834,7 +845,7 @@ namespace ElraRex
                     OnErrorSend(922, "");
                     m_nRecordingFailedCount++;
                 }
-                else if (m_nRecordingFailedCount > 100)
+                else if (++m_nRecordingFailedCount > 100)
                 {
                     m_nRecordingFailedCount = 0;
                 }

@@ -33,9 +33,9 @@ namespace JetStubs
 
         // Jet SQL into SQLite SQL. Only what the program sends is rewritten:
         //   SELECT TOP n ...                   ->  SELECT ... LIMIT n
-        //   the bare column name Index         ->  [Index]  (a keyword in SQLite)
         //   [Index] COUNTER PRIMARY KEY        ->  [Index] INTEGER PRIMARY KEY AUTOINCREMENT
-        // Quoted text ('...', "...", [...]) is copied as it stands.
+        // Quoted text ('...', "...", [...]) is copied as it stands. A bare reserved word used as a
+        // name, such as Index, is an error in both engines, so it is left for SQLite to refuse.
         internal static string ToSqlite(string sql)
         {
             List<string> tokens = Tokenize(sql);
@@ -73,14 +73,7 @@ namespace JetStubs
                     continue;
                 }
 
-                if (Is(token, "INDEX") && !Is(previous, "CREATE") && !Is(previous, "UNIQUE") && !Is(previous, "DROP"))
-                {
-                    result.Append("[" + token + "]");
-                }
-                else
-                {
-                    result.Append(token);
-                }
+                result.Append(token);
                 previous = token;
             }
 

@@ -1,3 +1,4 @@
+using System.Threading;
 using Xunit;
 
 namespace ElraRex.Tests
@@ -23,9 +24,14 @@ namespace ElraRex.Tests
                 LogIn(bar);
                 bar.Send("CLNB|1.0|00002|02-11||");
                 bar.ExpectOutput("axZiPhonePlus1.SetHookTEL() = True");
+                // The agent lifts the handset a moment later.
+                Thread.Sleep(1100);
                 bar.Device("axZiPhonePlus1 DevHook 3");
                 bar.ExpectOutput("axZiPhonePlus1.SetDialStr(0211) = True");
                 Assert.Equal("O", bar.Db("SELECT In_Out FROM tb_log WHERE Cust_Phone = '02-11'"));
+                // The recording is named after the call's logged start.
+                string start = bar.Db("SELECT Call_Start_Date || '_' || Call_Start_Time FROM tb_log WHERE Cust_Phone = '02-11'");
+                Assert.Contains("axIrLinkMedia1.SetWriteFileStart(1, ZiPhone\\" + start.Substring(0, 8) + "\\" + start + ".wav) = True", bar.Output);
                 bar.Send("HKON|1.0|00003||");
                 bar.ExpectOutput("axZiPhonePlus1.SetHookPC() = True");
             }
