@@ -56,7 +56,10 @@ namespace ElraRex
         {
             try
             {
-                tcpClientRcvThread.Abort();
+                // The receive thread stops itself by returning, not by aborting itself before the
+                // socket is closed.
+                if (tcpClientRcvThread != Thread.CurrentThread)
+                    tcpClientRcvThread.Abort();
                 tcpClient.Close();
                 return true;
             }
@@ -107,8 +110,9 @@ namespace ElraRex
                     {
                         if (tcpCltRcvEvt != null)
                         {
-                            // Handlers get the whole 1024-byte buffer. Bytes past rcvLength stay
-                            // zero, and one message may arrive split across several reads.
+                            // Handlers get the rcvLength bytes read; one message may arrive split
+                            // across several reads.
+                            Array.Resize(ref rcvMsg, rcvLength);
                             tcpCltRcvEvt(rcvMsg);
                         }
                     }
@@ -119,6 +123,12 @@ namespace ElraRex
                 }
 
                 tcpClientStop();
+
+                // The server closed the connection.
+                if (tcpDiconnectedEvt != null)
+                {
+                    tcpDiconnectedEvt();
+                }
             }
             catch (Exception )
             {                

@@ -137,27 +137,28 @@ namespace ElraRex
                         Interlocked.Increment(ref m_ConnectedSockedCount);
                     }
                     
-                    Thread thSocket = new Thread(new ThreadStart(ReadingServerSocket));
+                    Thread thSocket = new Thread(new ParameterizedThreadStart(ReadingServerSocket));
 
                     lock(this)
                     {
                         HTSocketHolder.Add(m_ConnectedSockedCount, TCPListnerAcceptSocket);
                         HTThreadHolder.Add(m_ConnectedSockedCount, thSocket);
                     }
-                    thSocket.Start();
+                    thSocket.Start(m_ConnectedSockedCount);
                 }
             }
         }
 
         /// <summary>
-        /// Each reader thread picks up its key from the shared counter when it starts, so it relies
-        /// on the accept loop not having changed the counter in the meantime; a quick second accept
-        /// can give two threads the same key and socket.
+        /// Each reader thread is handed its key by the accept loop when it is started, so a quick
+        /// second accept does not change which socket it reads.
         /// </summary>
-        public void ReadingServerSocket()
+        public void ReadingServerSocket(object ConnectedSocketKey)
         {
-            long RealConnectedSocket = m_ConnectedSockedCount;
+            long RealConnectedSocket = (long)ConnectedSocketKey;
             Socket serverSocket = (Socket)HTSocketHolder[RealConnectedSocket];
+            // A UTF-16 character split between two reads is completed by the next one.
+            Decoder ReceiveDecoder = System.Text.Encoding.Unicode.GetDecoder();
 
             while(true)
             {
@@ -176,12 +177,11 @@ namespace ElraRex
                         {
                             string ReceiveMsg = null;
 
-                            // @Unicode
-                            ReceiveMsg = System.Text.Encoding.Unicode.GetString(nReadData);
-                            // GetString decodes the whole 4056-byte buffer, not only nReadCount
-                            // bytes, so the text is cut at the first null character; bytes left
-                            // from an earlier, longer read are cleared only because the buffer is
-                            // allocated anew each pass.
+                            // @Unicode: only the nReadCount bytes read are decoded, and the text
+                            // is cut at the first null character.
+                            char[] ReceiveChars = new char[ReceiveDecoder.GetCharCount(nReadData, 0, nReadCount)];
+                            ReceiveDecoder.GetChars(nReadData, 0, nReadCount, ReceiveChars, 0);
+                            ReceiveMsg = new string(ReceiveChars);
                             int nPos   = ReceiveMsg.IndexOf("\0");
                             if (nPos >= 0)
                                 ReceiveMsg = ReceiveMsg.Substring(0, nPos);
@@ -209,8 +209,15 @@ namespace ElraRex
                         }
                     }
                 }
+                else
+                {
+                    // Closed elsewhere, or a failed send: nothing more can be read.
+                    break;
+                }
             }
             
+            // The finished connection's socket is released with its entry.
+            serverSocket.Close();
             StopTheThread(RealConnectedSocket);
         }
 

@@ -146,6 +146,28 @@ namespace ElraRex.Tests
         }
 
         /// <summary>
+        /// Sends the commands' first bytes, then the rest a moment later, as TCP may deliver them.
+        /// </summary>
+        public void SendSplit(string commands, int firstBytes)
+        {
+            byte[] data = Encoding.Unicode.GetBytes(commands);
+            crm.GetStream().Write(data, 0, firstBytes);
+            Thread.Sleep(300);
+            crm.GetStream().Write(data, firstBytes, data.Length - firstBytes);
+            Thread.Sleep(400);
+        }
+
+        /// <summary>
+        /// Closes the CRM's connection and opens a new one, as a CRM that starts again does.
+        /// </summary>
+        public void Reconnect()
+        {
+            crm.Close();
+            crm = null;
+            Connect();
+        }
+
+        /// <summary>
         /// Waits for the next CRM message of that command whose fields, after the version and
         /// the message number, begin with these.
         /// </summary>

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
@@ -13,6 +14,31 @@ namespace ElraRex.Tests
             {
                 bar.Send("CLNB|1.0|00001|0212345678||");
                 bar.Expect("NSET", "");
+            }
+        }
+
+        [Fact]
+        public void ConnectionsOpenedTogetherAndCommandsSplitMidCharacterAreRead()
+        {
+            using (var bar = new Bar())
+            {
+                // A CRM that opens two connections at once and closes them, several times over.
+                for (int i = 0; i < 10; i++)
+                {
+                    var first = new TcpClient("127.0.0.1", bar.CrmPort);
+                    var second = new TcpClient("127.0.0.1", bar.CrmPort);
+                    Thread.Sleep(200);
+                    first.Close();
+                    second.Close();
+                    Thread.Sleep(200);
+                }
+
+                bar.Reconnect();
+                bar.LogIn();
+                // The first read ends one byte into the second command.
+                bar.SendSplit("CLNB|1.0|00002|0211||HKON|1.0|00003||", "CLNB|1.0|00002|0211||".Length * 2 + 1);
+                bar.ExpectOutput("axZiPhonex1.SetDialStr(0211) = True");
+                bar.ExpectOutput("axZiPhonex1.SetHookPC() = True");
             }
         }
 
