@@ -40,6 +40,12 @@ namespace ElraRex.Tests
             Directory.CreateDirectory(Dir);
             foreach (string file in Directory.GetFiles(programDir))
             {
+                // A call log that the README's start left there is not this test's.
+                if (Path.GetFileName(file) == "ElraRex.mdb")
+                {
+                    continue;
+                }
+
                 File.Copy(file, Path.Combine(Dir, Path.GetFileName(file)));
             }
 
