@@ -144,11 +144,14 @@ namespace ElraRex
         /// </summary>
         private void CSettings_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // Cancelling the close keeps this instance and its rows alive, so it can be shown
-            // again.
-            this.Hide();
+            // A close by the user is cancelled, which keeps this instance and its rows alive, so it
+            // can be shown again. Windows shutting down or the application exiting closes it.
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                this.Hide();
 
-            e.Cancel = true;
+                e.Cancel = true;
+            }
         }
     }
 }
