@@ -47,12 +47,18 @@ namespace ElraRex.Tests
         {
             using (var bar = new Bar("9.9", false))
             {
-                for (int i = 0; i < 50 && Bar.X("xwininfo", "-root -children").Contains("\"ElraRex update\"") == false; i++)
+                // The question takes the key once it has the focus, so Return is pressed while it
+                // stands.
+                for (int i = 0; i < 100 && bar.HasExited == false; i++)
                 {
+                    if (Bar.X("xwininfo", "-root -children").Contains("\"ElraRex update\""))
+                    {
+                        Bar.X("xdotool", "key Return");
+                    }
+
                     Thread.Sleep(200);
                 }
 
-                Bar.X("xdotool", "key Return");
                 bar.ExpectOutput("AutoUpgrade stand-in started");
                 bar.WaitForExit();
             }
