@@ -191,7 +191,9 @@ namespace ElraRex
                         else
                         {
                             m_ParentForm.OnErrorLog(909, "ReadingServerSocket : Connect Error");   
-                            m_ParentForm.SetOnOffBMP(false);
+                            // The form's pictures and the log-out are changed on the UI thread, as
+                            // the received data is handled there.
+                            m_ParentForm.Invoke(new MethodInvoker(delegate { m_ParentForm.SetOnOffBMP(false); }));
                             break;
                         }
                     }
@@ -203,7 +205,7 @@ namespace ElraRex
                         // the console, and reading goes on.
                         if(!serverSocket.Connected)
                         {
-                            m_ParentForm.SetOnOffBMP(false);                            
+                            m_ParentForm.Invoke(new MethodInvoker(delegate { m_ParentForm.SetOnOffBMP(false); }));
                             m_ParentForm.OnErrorLog(909, "ReadingServerSocket Exception : " + e.Message);   
                             break;
                         }
