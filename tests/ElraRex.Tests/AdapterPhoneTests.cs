@@ -31,7 +31,7 @@ namespace ElraRex.Tests
                 Assert.Equal("O", bar.Db("SELECT In_Out FROM tb_log WHERE Cust_Phone = '02-11'"));
                 // The recording is named after the call's logged start.
                 string start = bar.Db("SELECT Call_Start_Date || '_' || Call_Start_Time FROM tb_log WHERE Cust_Phone = '02-11'");
-                Assert.Contains("axIrLinkMedia1.SetWriteFileStart(1, ZiPhone\\" + start.Substring(0, 8) + "\\" + start + ".wav) = True", bar.Output);
+                bar.ExpectOutput("axIrLinkMedia1.SetWriteFileStart(1, ZiPhone\\" + start.Substring(0, 8) + "\\" + start + ".wav) = True");
                 bar.Send("HKON|1.0|00003||");
                 bar.ExpectOutput("axZiPhonePlus1.SetHookPC() = True");
             }

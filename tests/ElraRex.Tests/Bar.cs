@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -21,6 +22,7 @@ namespace ElraRex.Tests
     internal sealed class Bar : IDisposable
     {
         public const string Version = "0.00003";
+        static readonly HashSet<int> givenPorts = new HashSet<int>();
         public readonly string Dir;
         public readonly int CrmPort = FreePort();
         public readonly int DevicePort = FreePort();
@@ -59,7 +61,16 @@ namespace ElraRex.Tests
             Start();
             if (connect)
             {
-                Connect();
+                try
+                {
+                    Connect();
+                }
+                catch (Exception)
+                {
+                    // No using statement ends a bar whose constructor failed.
+                    Dispose();
+                    throw;
+                }
             }
         }
 
@@ -213,7 +224,8 @@ namespace ElraRex.Tests
         {
             if (deviceWriter == null)
             {
-                var client = new TcpClient("127.0.0.1", DevicePort);
+                // A line that is never answered fails the test rather than holding the run.
+                var client = new TcpClient("127.0.0.1", DevicePort) { ReceiveTimeout = 20000 };
                 deviceReader = new StreamReader(client.GetStream());
                 deviceWriter = new StreamWriter(client.GetStream()) { AutoFlush = true };
             }
@@ -278,13 +290,26 @@ namespace ElraRex.Tests
             return output;
         }
 
+        /// <summary>
+        /// A port that is free now and that no other call has given, as the system may hand the
+        /// same free port out twice.
+        /// </summary>
         public static int FreePort()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            lock (givenPorts)
+            {
+                while (true)
+                {
+                    var listener = new TcpListener(IPAddress.Loopback, 0);
+                    listener.Start();
+                    int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                    listener.Stop();
+                    if (givenPorts.Add(port))
+                    {
+                        return port;
+                    }
+                }
+            }
         }
 
         void ServeVersion(string remoteVersion)

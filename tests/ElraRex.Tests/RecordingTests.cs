@@ -14,11 +14,11 @@ namespace ElraRex.Tests
     public class RecordingTests
     {
         // Writes the recording where the device was told to write it, as the device would, and
-        // gives its path as the device reports it.
-        static string Record(Bar bar, string folder, string toldPattern)
+        // gives its path as the device reports it. told is the call's output up to the path.
+        static string Record(Bar bar, string folder, string told)
         {
-            bar.ExpectOutput(") = True");
-            string path = folder + Regex.Match(bar.Output, toldPattern).Groups[1].Value;
+            bar.ExpectOutput(told);
+            string path = folder + Regex.Match(bar.Output, Regex.Escape(told) + @"(.+?)\) = True").Groups[1].Value;
             string file = Path.Combine(bar.Dir, path.Replace('\\', '/'));
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "sound");
@@ -36,7 +36,7 @@ namespace ElraRex.Tests
                 bar.Device("axZiPhonex1 DevCallTry");
                 bar.Device("axZiPhonex1 DevRecCodec 3");
                 bar.ExpectOutput("axZiPhonex1.SetRecSE(1) = True");
-                string path = Record(bar, "ZiPhone\\", @"axZiPhonex1\.SetRecPath\((.+?)\) = True");
+                string path = Record(bar, "ZiPhone\\", "axZiPhonex1.SetRecPath(");
                 string name = path.Substring(path.LastIndexOf('\\') + 1);
                 bar.Device("axZiPhonex1 DevRecPath " + path);
                 bar.Device("axZiPhonex1 DevRecStartEnd 1");
@@ -63,7 +63,7 @@ namespace ElraRex.Tests
                 bar.Send("CLNB|1.0|00002|0211||");
                 bar.Device("axZiPhonex1 DevCallTry");
                 bar.Device("axZiPhonex1 DevRecCodec 3");
-                string path = Record(bar, "ZiPhone\\", @"axZiPhonex1\.SetRecPath\((.+?)\) = True");
+                string path = Record(bar, "ZiPhone\\", "axZiPhonex1.SetRecPath(");
                 bar.Device("axZiPhonex1 DevRecPath " + path);
                 bar.Device("axZiPhonex1 DevRecStartEnd 1");
                 bar.Device("axZiPhonex1 DevHook 1");
@@ -84,7 +84,7 @@ namespace ElraRex.Tests
             bar.Device("axZiPhonePlus1 DevBell 1");
             bar.Device("axZiPhonePlus1 DevHook 3");
             bar.Expect("ANPH", "|M|T");
-            string path = Record(bar, "", @"axIrLinkMedia1\.SetWriteFileStart\(1, (.+?)\) = True");
+            string path = Record(bar, "", "axIrLinkMedia1.SetWriteFileStart(1, ");
             string name = path.Substring(path.LastIndexOf('\\') + 1);
             bar.Device("axIrLinkMedia1 DevCreateRecordFile 1 " + path);
             bar.Expect("RESE", "|" + name + "|S|210|L|");
