@@ -23,6 +23,7 @@ namespace ElraRex.Tests
     {
         public const string Version = "0.00003";
         static readonly HashSet<int> givenPorts = new HashSet<int>();
+        static readonly Random random = new Random();
         public readonly string Dir;
         public readonly int CrmPort = FreePort();
         public readonly int DevicePort = FreePort();
@@ -291,8 +292,8 @@ namespace ElraRex.Tests
         }
 
         /// <summary>
-        /// A port that is free now and that no other call has given, as the system may hand the
-        /// same free port out twice.
+        /// A port that is free now and that no other call has given. It lies below the system's
+        /// range for outgoing connections, so that none of them takes it before it is listened on.
         /// </summary>
         public static int FreePort()
         {
@@ -300,13 +301,19 @@ namespace ElraRex.Tests
             {
                 while (true)
                 {
-                    var listener = new TcpListener(IPAddress.Loopback, 0);
-                    listener.Start();
-                    int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-                    listener.Stop();
+                    int port = random.Next(22000, 32000);
                     if (givenPorts.Add(port))
                     {
-                        return port;
+                        try
+                        {
+                            var listener = new TcpListener(IPAddress.Any, port);
+                            listener.Start();
+                            listener.Stop();
+                            return port;
+                        }
+                        catch (SocketException)
+                        {
+                        }
                     }
                 }
             }
