@@ -103,8 +103,8 @@ namespace AxIRLINKMEDIALib
 namespace IRLINKMEDIALib
 {
     /// <summary>
-    /// Form1.9.cs imports this namespace, where the real control's interop types live, but uses
-    /// nothing from it; this type only makes the namespace exist.
+    /// Form1.FileTransfer.cs imports this namespace, where the real control's interop types live,
+    /// but uses nothing from it; this type only makes the namespace exist.
     /// </summary>
     internal static class NamespaceAnchor
     {
