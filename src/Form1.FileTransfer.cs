@@ -545,11 +545,11 @@ namespace ElraRex
                 {
                     if (m_strFTPDownloadLocalFolderName.Length == 0)
                     {
-                        m_strFTPDownloadLocalFolderName = GetStringFormString(Environment.SystemDirectory.ToString(), 0, 3) + "download\\";
+                        m_strFTPDownloadLocalFolderName = GetStringFromString(Environment.SystemDirectory.ToString(), 0, 3) + "download\\";
                         m_strFTPDownloadLocalFolderName = m_strFTPDownloadLocalFolderName.Replace("\\", "/");
                     }
                     Directory.CreateDirectory(m_strFTPDownloadLocalFolderName);
-                    FTPDownloadAndRecording(m_strFTPDownloadIP, m_strFTPDownloadID, m_strFTPDownloadPWD, m_strFTPDownloadPort, m_strFTPDownloadRemoteFileName, m_strFTPDownloadLocalFolderName + m_strFTPDownloadLocalFileName, m_strFTPDownloadRemoteFolderName, m_strFTPRecordingFuntion);
+                    FTPDownloadAndRecording(m_strFTPDownloadIP, m_strFTPDownloadID, m_strFTPDownloadPWD, m_strFTPDownloadPort, m_strFTPDownloadRemoteFileName, m_strFTPDownloadLocalFolderName + m_strFTPDownloadLocalFileName, m_strFTPDownloadRemoteFolderName, m_strFTPRecordingFunction);
                 }
                 catch (Exception e)
                 {
@@ -558,7 +558,7 @@ namespace ElraRex
             }
             else
             {
-                if (HTTPDownloadAndRecording(m_strHTTPDownloadServerUrl, m_strHTTPDownloadLocalPath, m_strFTPRecordingFuntion))
+                if (HTTPDownloadAndRecording(m_strHTTPDownloadServerUrl, m_strHTTPDownloadLocalPath, m_strFTPRecordingFunction))
                 {
                 }
             }
@@ -644,14 +644,14 @@ namespace ElraRex
             }
 
             m_strCommandTemp = "RFDL|" + m_strMessageVersion + "|";
-            m_strSendMessage = "|H|" + strDownloadFileName + "|" + strResult + "|" + strPlayResult + "|" + m_strFTPRecordingFuntion;
+            m_strSendMessage = "|H|" + strDownloadFileName + "|" + strResult + "|" + strPlayResult + "|" + m_strFTPRecordingFunction;
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 30);
 
             return bResult;
 
         }
 
-        private bool FTPDownloadAndRecording(string strFTPIP, string strFTPID, string strFTPPW, string strFTPPort, string strFTPFile, string strLocalFile, string strFTPPath, string strFTPRecordingFuntion)
+        private bool FTPDownloadAndRecording(string strFTPIP, string strFTPID, string strFTPPW, string strFTPPort, string strFTPFile, string strLocalFile, string strFTPPath, string strPlayFlag)
         {
             bool bResult = false;
             string strResult = "F";
@@ -668,7 +668,7 @@ namespace ElraRex
                         OnLogWriteFile("FTPDownloadAndRecording Success");
                         axFtpCientOCX1.Close();
                         strResult = "S";
-                        if (strFTPRecordingFuntion.CompareTo("Y") == 0)
+                        if (strPlayFlag.CompareTo("Y") == 0)
                         {
                             OnLogWriteFile("FTPDownloadAndRecording Play");
                             if (axZiPhonePlayer1.StartPlaySoundDlg(strLocalFile, 5))
@@ -700,7 +700,7 @@ namespace ElraRex
             }
 
             m_strCommandTemp = "RFDL|" + m_strMessageVersion + "|";
-            m_strSendMessage = "|F|" + strLocalFile + "|" + strResult + "|" + strPlayResult + "|" + m_strFTPRecordingFuntion;
+            m_strSendMessage = "|F|" + strLocalFile + "|" + strResult + "|" + strPlayResult + "|" + m_strFTPRecordingFunction;
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 30);
 
 

@@ -125,7 +125,7 @@ namespace ElraRex
         private string m_strCallFlag = "";
         private string m_strIsCallConnected = "F";
         private string m_strSetDND = "F";
-        private int m_nIsX = 1;
+        private int m_nPhoneDevice = 1;
         private string m_strDownloadURL = "";
         private string m_strDownloadPath = "";
         private string m_strZiPhoneType = "";
@@ -153,7 +153,7 @@ namespace ElraRex
         private string m_strFTPDownloadRemoteFolderName = "";
         private string m_strFTPDownloadLocalFileName = "";
         private string m_strFTPDownloadLocalFolderName = "";
-        private string m_strFTPRecordingFuntion = "";
+        private string m_strFTPRecordingFunction = "";
         private string m_strHTTPDownloadServerUrl = "";
         private string m_strHTTPDownloadLocalPath = "";
         private string[] m_strIsFTPUpload = new string[100];
@@ -309,7 +309,7 @@ namespace ElraRex
 
             // int.Parse throws if the port setting is empty or not a number, so a valid
             // SocketPort_Server entry is required before startup.
-            m_ServerSockerTCP = new ServerSocketTCP(this, int.Parse(m_strServerPort));
+            m_ServerSocketTCP = new ServerSocketTCP(this, int.Parse(m_strServerPort));
             m_ClientSocketTCP = new ClientSocketTCP(this);
             m_CSettings = new CSettings();
             string mdbPath = Application.StartupPath + "\\ElraRex.mdb";
@@ -326,7 +326,7 @@ namespace ElraRex
             // gives 1.
             m_nIndexDB = GetDBLastIndex() + 1;
             // The socket server starts only after the database and the next index are ready.
-            m_ServerSockerTCP.StartServer();
+            m_ServerSocketTCP.StartServer();
             mutex = new Mutex();
         }
 
@@ -361,7 +361,7 @@ namespace ElraRex
         private bool RequestWeb_URLPlay(string strFileData, string strUsedFlag, string strUsedComment, string strUsedSuccessFlag)
         {
             // In mode 3 this returns true at once without parsing the path.
-            if (m_nIsX == 3)
+            if (m_nPhoneDevice == 3)
             {
                 return true;
             }
@@ -586,7 +586,7 @@ namespace ElraRex
             // back over stored ones.
             ReadSettings();
             string settingsPath = Application.StartupPath + "\\settings.txt";
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 gfunct.WriteINI("Program Settings", "HttpServer", m_strRecHTTPServer, settingsPath);
                 gfunct.WriteINI("Program Settings", "HttpPort", m_strRecHTTPPort, settingsPath);
@@ -597,7 +597,7 @@ namespace ElraRex
                 gfunct.WriteINI("Program Settings", "FWVer", m_strZiPhoneVersion, settingsPath);
                 gfunct.WriteINI("Program Settings", "SocketPort_Server", m_strServerPort, settingsPath);
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 gfunct.WriteINI("Program Settings", "HttpServer", m_strRecHTTPServer, settingsPath);
                 gfunct.WriteINI("Program Settings", "HttpPort", m_strRecHTTPPort, settingsPath);
@@ -627,14 +627,14 @@ namespace ElraRex
             string settingsPath = Application.StartupPath + "\\settings.txt";
             // Each value is read from the file only while it is still empty, so values already
             // held in memory take precedence.
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 if (m_strServerPort.Length == 0)
                 {
                     m_strServerPort = gfunct.ReadINI("Program Settings", "SocketPort_Server", settingsPath);
                 }
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 if (m_strServerPort.Length == 0)
                 {
@@ -808,9 +808,9 @@ namespace ElraRex
             // more than one instance running, this method returns without exiting.
             if (Process.GetProcessesByName(processName).Length == 1)
             {
-                if (m_ServerSockerTCP != null)
+                if (m_ServerSocketTCP != null)
                 {
-                    m_ServerSockerTCP.StopServer();
+                    m_ServerSocketTCP.StopServer();
                 }
 
 
@@ -840,11 +840,11 @@ namespace ElraRex
         private bool OnLogOut()
         {
             bool result = false;
-            // Device teardown happens only outside tel mode. m_nIsX picks the control: 3 uses
-            // axZiPhonePlus1, 2 uses axZiphonexusb1, and any other value uses axZiPhonex1.
+            // Device teardown happens only outside tel mode. m_nPhoneDevice picks the control: 3
+            // uses axZiPhonePlus1, 2 uses axZiphonexusb1, and any other value uses axZiPhonex1.
             if (m_bIsTelMode == false)
             {
-                if (m_nIsX == 3)
+                if (m_nPhoneDevice == 3)
                 {
                     m_bIsFirst = false;
                     m_strAutoAnsUse = "N";
@@ -858,7 +858,7 @@ namespace ElraRex
                         OnLogWriteFile("OnLogOut ZiPhonePlus1 Exception - " + ex.Message.ToString());
                     }
                 }
-                else if (m_nIsX == 2)
+                else if (m_nPhoneDevice == 2)
                 {
                     try
                     {

@@ -141,7 +141,7 @@ namespace ElraRex
             m_strCommand = "";
             m_strCommandTemp = "";
 
-            m_nIsX = 1;
+            m_nPhoneDevice = 1;
         }
 
         public void OnLogWriteFile(string strMessage)
@@ -155,9 +155,9 @@ namespace ElraRex
 
             try
             {
-                System.IO.Directory.CreateDirectory(GetStringFormString(Environment.SystemDirectory.ToString(), 0, 3) + "IRLink\\Log\\" + strMonth); // 시스템 드라이브 + IRLink\\Log\\ + 연월 폴더 생성
+                System.IO.Directory.CreateDirectory(GetStringFromString(Environment.SystemDirectory.ToString(), 0, 3) + "IRLink\\Log\\" + strMonth); // 시스템 드라이브 + IRLink\\Log\\ + 연월 폴더 생성
 
-                System.IO.StreamWriter LogFile = new System.IO.StreamWriter(GetStringFormString(Environment.SystemDirectory.ToString(), 0, 3) + "IRLink\\Log\\" + strMonth +
+                System.IO.StreamWriter LogFile = new System.IO.StreamWriter(GetStringFromString(Environment.SystemDirectory.ToString(), 0, 3) + "IRLink\\Log\\" + strMonth +
                     "\\ElraRex_" + strDay + ".log", true);              // LogFile 생성 Stream
                                                                                                         // ElraRex_년월일.log 파일명이 생성됨.
                 LogFile.WriteLine("[" + strTime + "]  " + strMessage);                                  // LogFile에 한줄 작성, [시:분:초:밀리초]  메시지 형식으로 들어감.
@@ -403,9 +403,9 @@ namespace ElraRex
                 return "";
             }
 
-            Console.WriteLine(GetStringFormString(strRet, nStart, nEnd - nStart));
+            Console.WriteLine(GetStringFromString(strRet, nStart, nEnd - nStart));
 
-            return GetStringFormString(strRet, nStart, nEnd - nStart);
+            return GetStringFromString(strRet, nStart, nEnd - nStart);
         }
 
         private bool GetServerTime(ref string strGetDate, ref string strGetTime)
@@ -419,12 +419,12 @@ namespace ElraRex
                 int nStart = strRet.IndexOf("TIME=") + 5;
                 int nEnd = strRet.IndexOf("|", nStart);
 
-                strGetDate = GetStringFormString(strRet, nStart, nEnd - nStart);
+                strGetDate = GetStringFromString(strRet, nStart, nEnd - nStart);
 
                 nStart = strRet.IndexOf("|", nEnd) + 1;
                 nEnd = strRet.IndexOf("|", nStart);
 
-                strGetTime = GetStringFormString(strRet, nStart, nEnd - nStart);
+                strGetTime = GetStringFromString(strRet, nStart, nEnd - nStart);
                 bRet = true;
             }
             else
@@ -513,7 +513,7 @@ namespace ElraRex
         {
             m_CSettings.OnListItemClear();
             // 로그인시에
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 m_CSettings.SetData("My Phone No", m_strMyPhoneNo);
                 m_CSettings.SetData("My Phone IP", m_strMyPhoneIp);
@@ -527,7 +527,7 @@ namespace ElraRex
                 m_CSettings.SetData("Socket Port Server", m_strServerPort);
                 m_CSettings.SetData("Record Path", m_strRecordLocalPath);
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 // 버전정보가 들어온경우
                 m_CSettings.SetData("My Phone No", m_strMyPhoneNo);
@@ -703,7 +703,7 @@ namespace ElraRex
             }
 
             m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
-            m_strSendMessage = "|" + strZiPhoneStatus + "|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFormString(Environment.SystemDirectory.ToString(), 0, 1);
+            m_strSendMessage = "|" + strZiPhoneStatus + "|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(), 0, 1);
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
         }
 

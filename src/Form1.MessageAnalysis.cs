@@ -18,7 +18,7 @@ namespace ElraRex
         private int OnMessageAnalysis(string strMessageAnalysis)
 		{
 			int nError = 0;
-            m_strCommand = GetStringFormString(strMessageAnalysis, "|");
+            m_strCommand = GetStringFromString(strMessageAnalysis, "|");
             int pipe = strMessageAnalysis.IndexOf("|");
 			int nPipeCount = GetPipeCount(strMessageAnalysis);
             if (m_strCommand.CompareTo("ZSET") == 0)
@@ -89,19 +89,19 @@ namespace ElraRex
 
                 if (m_strZiPhoneType.CompareTo("1") == 0 || m_strZiPhoneType.CompareTo("2") == 0)
                 {
-                    m_nIsX = 1;
+                    m_nPhoneDevice = 1;
                     m_strRecordCodec = "MS-G723 Codec";
                 }
                 else if (m_strZiPhoneType.CompareTo("3") == 0)
                 {
-                    m_nIsX = 3;
+                    m_nPhoneDevice = 3;
                     m_strRecordCodec = "MS-G723 Codec";
 					if (m_strFlashTime.Length == 0) m_strFlashTime = "500";
 					if (m_strDialToneTime.Length == 0) m_strDialToneTime = "150";
                 }
                 else
                 {
-                    m_nIsX = 2;
+                    m_nPhoneDevice = 2;
                     m_strRecordCodec = "MS-G723 Codec";
                 }
 
@@ -300,7 +300,7 @@ namespace ElraRex
                 m_strMonitor = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strMonitorIP = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strMonitorPort = GetMessageAnalysis(strMessageAnalysis, ref pipe);
-				m_bIsMoniter = true;
+				m_bIsMonitor = true;
 			}
             else if (m_strCommand.CompareTo("ZOUT") == 0)
             {
@@ -324,7 +324,7 @@ namespace ElraRex
                     m_strFTPDownloadRemoteFolderName = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                     m_strFTPDownloadLocalFileName = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                     m_strFTPDownloadLocalFolderName = GetMessageAnalysis(strMessageAnalysis, ref pipe);
-                    m_strFTPRecordingFuntion = GetMessageAnalysis(strMessageAnalysis, ref pipe);
+                    m_strFTPRecordingFunction = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 }
                 else
                 {
@@ -336,7 +336,7 @@ namespace ElraRex
                     GetMessageAnalysis(strMessageAnalysis, ref pipe);
                     GetMessageAnalysis(strMessageAnalysis, ref pipe);
                     m_strHTTPDownloadLocalPath = GetMessageAnalysis(strMessageAnalysis, ref pipe);
-                    m_strFTPRecordingFuntion = GetMessageAnalysis(strMessageAnalysis, ref pipe);
+                    m_strFTPRecordingFunction = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 }
                 m_bIsAdminDownload = true;
 			}
@@ -425,11 +425,11 @@ namespace ElraRex
 				{
 					SetOnOffBMP(true);
 					
-					if (m_nIsX == 1)
+					if (m_nPhoneDevice == 1)
 					{
 						ZiphoneXCommand(strReceiveData);
 					}
-					else if (m_nIsX == 2)
+					else if (m_nPhoneDevice == 2)
 					{
 						ZiphoneXusbCommand(strReceiveData);
 					}
@@ -449,7 +449,7 @@ namespace ElraRex
 			}
 			else
 			{
-				if (m_bIsMoniter)
+				if (m_bIsMonitor)
 				{
 					SetMonitor();
 				}
@@ -477,7 +477,7 @@ namespace ElraRex
 				if (this.m_bIsFirstConnect)
 				{
 					this.m_strCommandTemp = "ZSET|" + this.m_strMessageVersion + "|";
-					this.m_strSendMessage = "|107|" + this.m_strMyPCIp + "|" + this.m_strZiPhoneVersion + "|" + this.m_strMyPhoneIp + "|" + this.m_strMyPhoneNo + "|" + GetStringFormString(Environment.SystemDirectory.ToString(), 0, 1);
+					this.m_strSendMessage = "|107|" + this.m_strMyPCIp + "|" + this.m_strZiPhoneVersion + "|" + this.m_strMyPhoneIp + "|" + this.m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(), 0, 1);
 					this.ServerSendMessage(this.m_strCommandTemp, this.m_strSendMessage, 0);
 					return;
 				}
@@ -498,13 +498,13 @@ namespace ElraRex
 				else
 					if (this.m_strCommand.CompareTo("HKON") == 0)
 					{
-						this.OnHookOff();
+						this.OnHookOn();
 						return;
 					}
 					else
 						if (this.m_strCommand.CompareTo("ANPH") == 0)
 						{
-							this.OhAnswerPhone();
+							this.OnAnswerPhone();
 							return;
 						}
 						else
@@ -533,7 +533,7 @@ namespace ElraRex
 										else
 											if (this.m_strCommand.CompareTo("MIMT") == 0)
 											{
-												if (this.m_bISMICMute)
+												if (this.m_bIsMICMute)
 												{
 													if (this.m_strMICMute.CompareTo("N") == 0)
 													{

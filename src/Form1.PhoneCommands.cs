@@ -35,7 +35,7 @@ namespace ElraRex
                             m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                             m_strSendMessage = '|' + "102" + '|' + m_strMyPCIp
                                              + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                             + '|' + m_strMyPhoneNo + '|' + GetStringFormString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
+                                             + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
 
                             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                         }
@@ -44,7 +44,7 @@ namespace ElraRex
                             m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                             m_strSendMessage = '|' + "107" + '|' + m_strMyPCIp
                                              + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                             + '|' + m_strMyPhoneNo + '|' + GetStringFormString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
+                                             + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
 
                             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                         }
@@ -59,7 +59,7 @@ namespace ElraRex
                     m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                     m_strSendMessage = '|' + "107" + '|' + m_strMyPCIp
                                     + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                    + '|' + m_strMyPhoneNo + '|' + GetStringFormString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
+                                    + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
 
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                 }
@@ -76,13 +76,13 @@ namespace ElraRex
             #region "HKON - Hook On"
             else if (m_strCommand.CompareTo("HKON") == 0)
             {
-                OnHookOff();
+                OnHookOn();
             }
             #endregion
             #region "ANPH - Answer Phone"
             else if (m_strCommand.CompareTo("ANPH") == 0)
             {
-                OhAnswerPhone();
+                OnAnswerPhone();
             }
             #endregion
             #region "TRAN - Transfer"
@@ -115,7 +115,7 @@ namespace ElraRex
                 // The mute reply carries m_strMICMute. If the state already matches the request,
                 // it is reported at once. Otherwise the device is switched, and a reply is sent
                 // here only when the call returns something other than 1.
-                if (m_bISMICMute)
+                if (m_bIsMICMute)
                 {
                     if (m_strMICMute.CompareTo("N") == 0)
                     {
@@ -338,7 +338,7 @@ namespace ElraRex
                         m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                         m_strSendMessage = '|' + "102" + '|' + m_strMyPCIp
                                          + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                         + '|' + m_strMyPhoneNo + '|' + GetStringFormString(System.Environment.SystemDirectory.ToString(), 0, 1);   // USERID
+                                         + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1);   // USERID
 
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                     }
@@ -348,7 +348,7 @@ namespace ElraRex
                     m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                     m_strSendMessage = '|' + "107" + '|' + m_strMyPCIp
                                     + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                    + '|' + m_strMyPhoneNo + '|' + GetStringFormString(System.Environment.SystemDirectory.ToString(), 0, 1);   // USERID
+                                    + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1);   // USERID
 
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                 }
@@ -365,13 +365,13 @@ namespace ElraRex
             #region "HKON - Hook On"
             else if (m_strCommand.CompareTo("HKON") == 0)
             {
-                OnHookOff();
+                OnHookOn();
             }
             #endregion
             #region "ANPH - Answer Phone"
             else if (m_strCommand.CompareTo("ANPH") == 0)
             {
-                OhAnswerPhone();
+                OnAnswerPhone();
             }
             #endregion
             #region "PUPH - Phone Pick Up"
@@ -541,7 +541,7 @@ namespace ElraRex
                 return;
             }
 
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 // In TEL mode only the record file name is written to the log row before dialling,
                 // and the dial result is not checked. Otherwise a failed dial is reported as 919.
@@ -560,7 +560,7 @@ namespace ElraRex
                     }
                 }
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 if (m_bIsTelMode == true)
                 {
@@ -595,7 +595,7 @@ namespace ElraRex
 
         }
 
-        private void OnHookOff()
+        private void OnHookOn()
         {
             // Hook-on is skipped when this message slot holds "undefined".
             if (m_strMessageNo[2] == "undefined")
@@ -603,7 +603,7 @@ namespace ElraRex
                 return;
             }
 
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 // The renamed recording file name must reach the device before the hook change
                 // that ends the call. An empty name leaves the device's own name in place.
@@ -617,7 +617,7 @@ namespace ElraRex
                     OnErrorSend(920, "HKON");
                 }
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 if (m_strZiphoneChangeRecordFileName.Length != 0)
                 {
@@ -643,9 +643,9 @@ namespace ElraRex
 
         }
 
-        private void OhAnswerPhone()
+        private void OnAnswerPhone()
         {
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 if (m_bIsTelMode == true)
                 {
@@ -674,7 +674,7 @@ namespace ElraRex
                     }
                 }
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 if (m_bIsTelMode == true)
                 {
@@ -715,7 +715,7 @@ namespace ElraRex
 
         private void OnTransfer()
         {
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 if (m_bIsTelMode == true)
                 {
@@ -746,7 +746,7 @@ namespace ElraRex
                     m_CMyMdb.UpdateDB(strSql);
                 }
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 if (m_bIsTelMode == true)
                 {
@@ -813,7 +813,7 @@ namespace ElraRex
 
         private void OnPickUp()
         {
-            if (m_nIsX == 1)
+            if (m_nPhoneDevice == 1)
             {
                 if (m_bIsTelMode == true)
                 {
@@ -830,7 +830,7 @@ namespace ElraRex
                     }
                 }
             }
-            else if (m_nIsX == 2)
+            else if (m_nPhoneDevice == 2)
             {
                 if (m_bIsTelMode == true)
                 {
@@ -955,7 +955,7 @@ namespace ElraRex
         }
         #endregion
         #region "Server Send Message & Client Receive Message"
-        private bool ServerSendMessage(string strCommend, string strMsg, int nPos)
+        private bool ServerSendMessage(string strCommand, string strMsg, int nPos)
         {
             // All outgoing messages pass through this mutex, so the shared message-number slots,
             // the counter and m_strCommandTemp are changed by one thread at a time. The background
@@ -994,8 +994,8 @@ namespace ElraRex
             // Wire layout: command|version| followed by the five-digit number, then the body.
             // Every body built in this file starts with '|' so its fields stay apart from the
             // number.
-            string sendstr = strCommend + m_strMessageNo[nPos] + strMsg;
-            m_ServerSockerTCP.SendMSG(sendstr);
+            string sendstr = strCommand + m_strMessageNo[nPos] + strMsg;
+            m_ServerSocketTCP.SendMSG(sendstr);
             bSend = true;
 
             Console.WriteLine("dev - " + m_strMessageNo[nPos]);

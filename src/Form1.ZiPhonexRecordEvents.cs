@@ -110,12 +110,12 @@ namespace ElraRex
 			if(e.nMuteOn == 1)
 			{
 				m_strMICMute = "N";
-				m_bISMICMute = true;
+				m_bIsMICMute = true;
 			}
 			else
 			{
 				m_strMICMute = "F";
-				m_bISMICMute = false;
+				m_bIsMICMute = false;
 
 			}
 
@@ -291,7 +291,7 @@ namespace ElraRex
 			System.DateTime dtNow = System.DateTime.Now;
 			// The first three characters of the system directory give the drive root, for example
 			// "C:\".
-			string strRecPath = GetStringFormString(System.Environment.SystemDirectory.ToString(), 0, 3) + "ZiPhone\\" + String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + ((char)92).ToString();
+			string strRecPath = GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 3) + "ZiPhone\\" + String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + ((char)92).ToString();
 
 			string strRecordFileNameTemp = strFullPath.Substring(strRecPath.Length);
 			if(strRecordFileNameTemp != m_strRecordFileName)
@@ -585,7 +585,7 @@ namespace ElraRex
 		/// Returns the text before the first occurrence of strSubData, or the whole string if it is
 		/// not found.
 		/// </summary>
-		private string GetStringFormString(string strData          , string strSubData)
+		private string GetStringFromString(string strData          , string strSubData)
 		{
 			int     nIndex      = strData.IndexOf(strSubData);
 			string  strReturn   = string.Empty;
@@ -611,7 +611,7 @@ namespace ElraRex
 		/// A start position past the end returns "". If the length goes past the end, the exception
 		/// is caught and "" is returned.
 		/// </summary>
-		private string GetStringFormString(string strData          , int nStartPos, int nLength)
+		private string GetStringFromString(string strData          , int nStartPos, int nLength)
 		{
 			string strReturn   = string.Empty;
 
@@ -644,7 +644,7 @@ namespace ElraRex
 			do
 			{
 				strTempData = "";
-				strTempData = GetStringFormString(strData, nStartPos + 1, 1);
+				strTempData = GetStringFromString(strData, nStartPos + 1, 1);
 				if(strTempData == ((char)0).ToString() || strTempData == "")
 					return strReturnData;
 				if(strTempData.CompareTo("|") != 0)
@@ -657,8 +657,8 @@ namespace ElraRex
 		}
 
 		/// <summary>
-		/// Keeps only dial characters: digits, "*" and "#". When m_nIsX is neither 1 nor 2, "," is
-		/// kept as well. For example, "02-123,4" becomes "021234", or "02123,4" with the comma
+		/// Keeps only dial characters: digits, "*" and "#". When m_nPhoneDevice is neither 1 nor 2,
+		/// "," is kept as well. For example, "02-123,4" becomes "021234", or "02123,4" with the comma
 		/// kept.
 		/// </summary>
 		private string CheckHyphen(string strData) //서버로 보내는 HyPhen 처리
@@ -670,8 +670,8 @@ namespace ElraRex
 			// The loop body runs once even for an empty string, and on empty input it returns "".
 			do
 			{
-				OrgStr = GetStringFormString(strData, j, 1);
-				if(m_nIsX == 1)
+				OrgStr = GetStringFromString(strData, j, 1);
+				if(m_nPhoneDevice == 1)
 				{
 					if(OrgStr.CompareTo("*") == 0 || OrgStr.CompareTo("#") == 0 ||
 						OrgStr.CompareTo("1") == 0 || OrgStr.CompareTo("2") == 0 ||
@@ -681,7 +681,7 @@ namespace ElraRex
 						OrgStr.CompareTo("9") == 0 || OrgStr.CompareTo("0") == 0)
 							strTempStr += OrgStr;
 				}
-				else if(m_nIsX == 2)
+				else if(m_nPhoneDevice == 2)
 				{
 					if(OrgStr.CompareTo("*") == 0 || OrgStr.CompareTo("#") == 0 ||
 						OrgStr.CompareTo("1") == 0 || OrgStr.CompareTo("2") == 0 ||

@@ -66,11 +66,11 @@ namespace ElraRex
         #region variables
         #region dailplus variable
         #region member variables
-        private ServerSocketTCP m_ServerSockerTCP = null;
+        private ServerSocketTCP m_ServerSocketTCP = null;
         private ClientSocketTCP m_ClientSocketTCP = null;
         private CMyMdb m_CMyMdb = null;
         private CSettings m_CSettings = null;
-        private bool m_bISMICMute = false;
+        private bool m_bIsMICMute = false;
         /// <summary>
         /// Starts at 1 while m_nOldIndexDB starts at 0, so the two differ before any record has
         /// been handled.
@@ -90,7 +90,7 @@ namespace ElraRex
         private bool m_bIsPlay = false;
         private bool m_bIsPartnerBye = false;
         private bool m_bIsSetting = false;
-        private bool m_bIsMoniter = false;
+        private bool m_bIsMonitor = false;
         private bool m_bIsAdminDownload = false;
         private bool m_bIsBell = false;
         private bool m_bIsFirst = false;
