@@ -878,7 +878,7 @@ namespace ElraRex
             }
             m_strCommandTemp = "MONI|" + m_strMessageVersion + "|";
             m_strSendMessage = "|S|" + strState;
-            ServerSendMessage(m_strCommandTemp, m_strSendMessage, WM_QUERYENDSESSION);
+            ServerSendMessage(m_strCommandTemp, m_strSendMessage, 17);
         }
 
         private void axZixMonitor1_DevMoniterState(object sender, AxZIXMONITORLib._DZixMonitorEvents_DevMoniterStateEvent e)
@@ -895,7 +895,7 @@ namespace ElraRex
 
             m_strCommandTemp = "MONI|" + m_strMessageVersion + "|";
             m_strSendMessage = "|S|" + strState;
-            ServerSendMessage(m_strCommandTemp, m_strSendMessage, WM_QUERYENDSESSION);
+            ServerSendMessage(m_strCommandTemp, m_strSendMessage, 17);
         }
 
         private void SetMonitor()
@@ -915,7 +915,7 @@ namespace ElraRex
                     }
                     m_strCommandTemp = "MONI|" + m_strMessageVersion + "|";
                     m_strSendMessage = "|" + m_strMonitor + "|" + strResult;
-                    ServerSendMessage(m_strCommandTemp, m_strSendMessage, WM_QUERYENDSESSION);
+                    ServerSendMessage(m_strCommandTemp, m_strSendMessage, 17);
                 }
             }
             else
@@ -938,14 +938,14 @@ namespace ElraRex
                     }
                     m_strCommandTemp = "MONI|" + m_strMessageVersion + "|";
                     m_strSendMessage = "|" + m_strMonitor + "|" + strResult;
-                    ServerSendMessage(m_strCommandTemp, m_strSendMessage, WM_QUERYENDSESSION);
+                    ServerSendMessage(m_strCommandTemp, m_strSendMessage, 17);
                 }
                 catch(Exception e)
                 {
                     OnLogWriteFile("MONI Exception - " + e.Message);
                     m_strCommandTemp = "MONI|" + m_strMessageVersion + "|";
                     m_strSendMessage = "|" + m_strMonitor + "|" + strResult;
-                    ServerSendMessage(m_strCommandTemp, m_strSendMessage, WM_QUERYENDSESSION);
+                    ServerSendMessage(m_strCommandTemp, m_strSendMessage, 17);
                 }
 
             }

@@ -283,7 +283,7 @@ namespace ElraRex
             {
 				nError = OnComparePipe(nPipeCount, 2);
                 m_strMessageVersion = GetMessageAnalysis(strMessageAnalysis, ref pipe);
-                m_strMessageNoTemp = m_strMessageNo[WM_PAINT] = GetMessageAnalysis(strMessageAnalysis, ref pipe);
+                m_strMessageNoTemp = m_strMessageNo[15] = GetMessageAnalysis(strMessageAnalysis, ref pipe);
 			}
             else if (m_strCommand.CompareTo("USBT") == 0)
             {
@@ -296,7 +296,7 @@ namespace ElraRex
             {
 				nError = OnComparePipe(nPipeCount, 5);
                 m_strMessageVersion = GetMessageAnalysis(strMessageAnalysis, ref pipe);
-                m_strMessageNoTemp = m_strMessageNo[WM_QUERYENDSESSION] = GetMessageAnalysis(strMessageAnalysis, ref pipe);
+                m_strMessageNoTemp = m_strMessageNo[17] = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strMonitor = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strMonitorIP = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strMonitorPort = GetMessageAnalysis(strMessageAnalysis, ref pipe);
