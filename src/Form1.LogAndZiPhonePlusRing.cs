@@ -757,12 +757,6 @@ namespace ElraRex
             }
         }
 
-        // SQL 문자열 값의 작은따옴표 처리
-        private static string SqlQuote(string strValue)
-        {
-            return strValue == null ? "" : strValue.Replace("'", "''");
-        }
-
         //Ziphone X
         private void axZiPhonePlus1_DevBell(object sender, AxZIPHONEPLUSLib._DZiPhonePlusEvents_DevBellEvent e)
         {
@@ -785,9 +779,9 @@ namespace ElraRex
                         m_strCallStartTime = m_strBellStartTime;
 
                         strSql = "insert into [TB_LOG] ([Call_Start_Date], [Call_Start_Time], [Call_End_Date], [Call_End_Time], [Bell_IN], [Agent_Phone], [Phone_IP], [PC_IP], [Rec_Http_Server], [Rec_Http_Port], [Rec_Http_Folder], [Rec_Http_Methode], [Rec_Http_Char], [Phone_VER], [System_Methode], [ZiPhone_Type], [CallFlag], [Rec_FTP_IP_MEM], [Rec_FTP_Port_MEM], [Rec_FTP_ID_MEM], [Rec_FTP_PW_MEM], [Rec_FTP_IP_PC], [Rec_FTP_Port_PC], [Rec_FTP_ID_PC], [Rec_FTP_PW_PC], [Rec_Local_Path], [Rec_Codec], [In_Out]) values ('"
-                        + SqlQuote(m_strCallStartDate) + "','" + SqlQuote(m_strCallStartTime) + "','" + SqlQuote(m_strCallStartDate) + "','" + SqlQuote(m_strCallStartTime) + "','" + SqlQuote(m_strBellIN) + "','" + SqlQuote(m_strMyPhoneNo) + "','" + SqlQuote(m_strMyPhoneIp) + "','" + SqlQuote(m_strMyPCIp) + "', '"
-                        + SqlQuote(m_strRecHTTPServer) + "', '" + SqlQuote(m_strRecHTTPPort) + "', '" + SqlQuote(m_strRecHTTPFolder) + "', '" + SqlQuote(m_strRecHTTPStoreMethode) + "', '" + SqlQuote(m_strRecHTTPCharacterset) + "', '" + SqlQuote(m_strZiPhoneVersion) + "', '" + SqlQuote(m_strSystemMethode) + "','" + SqlQuote(m_strZiPhoneType) +"','"+SqlQuote(m_strCallFlag)+
-                        "','"+ SqlQuote(m_strZiphoneFTPServerAddr) + "','" + SqlQuote(m_strZiphoneFTPPort)  + "','" + SqlQuote(m_strZiphoneFTPID) + "','" + SqlQuote(m_strZiphoneFTPPW) + "','" + SqlQuote(m_strLocalFTPServerAddr) + "','" + SqlQuote(m_strLocalFTPPort) + "','"+ SqlQuote(m_strLocalFTPID) + "','" + SqlQuote(m_strLocalFTPPW) + "','" + SqlQuote(m_strRecordLocalPath) + "','" + SqlQuote(m_strRecordCodec) + "', 'I')";
+                        + SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strCallStartTime) + "','" + SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strCallStartTime) + "','" + SqlEscape(m_strBellIN) + "','" + SqlEscape(m_strMyPhoneNo) + "','" + SqlEscape(m_strMyPhoneIp) + "','" + SqlEscape(m_strMyPCIp) + "', '"
+                        + SqlEscape(m_strRecHTTPServer) + "', '" + SqlEscape(m_strRecHTTPPort) + "', '" + SqlEscape(m_strRecHTTPFolder) + "', '" + SqlEscape(m_strRecHTTPStoreMethode) + "', '" + SqlEscape(m_strRecHTTPCharacterset) + "', '" + SqlEscape(m_strZiPhoneVersion) + "', '" + SqlEscape(m_strSystemMethode) + "','" + SqlEscape(m_strZiPhoneType) +"','"+SqlEscape(m_strCallFlag)+
+                        "','"+ SqlEscape(m_strZiphoneFTPServerAddr) + "','" + SqlEscape(m_strZiphoneFTPPort)  + "','" + SqlEscape(m_strZiphoneFTPID) + "','" + SqlEscape(m_strZiphoneFTPPW) + "','" + SqlEscape(m_strLocalFTPServerAddr) + "','" + SqlEscape(m_strLocalFTPPort) + "','"+ SqlEscape(m_strLocalFTPID) + "','" + SqlEscape(m_strLocalFTPPW) + "','" + SqlEscape(m_strRecordLocalPath) + "','" + SqlEscape(m_strRecordCodec) + "', 'I')";
                         m_CMyMdb.InsertDB(strSql);
 
                         m_nIndexDB = GetDBLastIndex();
@@ -835,7 +829,7 @@ namespace ElraRex
                         m_strSendMessage = "|" + m_strMissedCall;
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 25);
 
-                        strSql = "UPDATE TB_LOG SET Missed_Call = '" + SqlQuote(m_strMissedCall) + "', Call_End_Time = '" + SqlQuote(m_strCallEndTime) + "', CallFlag = '" + SqlQuote(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB;
+                        strSql = "UPDATE TB_LOG SET Missed_Call = '" + SqlEscape(m_strMissedCall) + "', Call_End_Time = '" + SqlEscape(m_strCallEndTime) + "', CallFlag = '" + SqlEscape(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strSql);
 
                         m_nIndexDB++;
@@ -858,7 +852,7 @@ namespace ElraRex
 
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
 
-            string strSql = "UPDATE TB_LOG SET CID = '" + SqlQuote(m_strCID) + "', Cust_Phone = '" + SqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
+            string strSql = "UPDATE TB_LOG SET CID = '" + SqlEscape(m_strCID) + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strSql);
 
             m_bIsGetCIDForAutoAns = true;
@@ -875,7 +869,7 @@ namespace ElraRex
 
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
 
-            string strSql = "UPDATE TB_LOG SET CID = '" + SqlQuote(m_strCID) + "', Cust_Phone = '" + SqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
+            string strSql = "UPDATE TB_LOG SET CID = '" + SqlEscape(m_strCID) + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strSql);
 
             m_bIsGetCIDForAutoAns = true;

@@ -138,7 +138,7 @@ namespace ElraRex
                     + m_strCallStartDate + "'," //32
                     + "'" + m_strCallStartTime + "', '" //34
                     + m_strZiPhoneVersion + "', '" //36
-                    + m_strMyPhoneIp + "', " + "'" + m_strMyPCIp + "', '" + m_strSystemMethode + "', '" + m_strHookOffMethode + "', '" + EscapeSqlQuote(m_strCustPhoneNo) + "', '" + m_strMyPhoneNo + "', '" + m_strRecordCodec + "', '" + EscapeSqlQuote(m_strRecordFileName) + "', '" + m_strRecHTTPServer + "', '" + m_strRecHTTPPort + "', '" + m_strRecHTTPFolder + "', '" + m_strRecHTTPStoreMethode + "', '" + m_strRecHTTPCharacterset + "', '" + m_strZiPhoneType + "','" + m_strCallFlag + "','" + m_strZiphoneFTPServerAddr + "','" + m_strZiphoneFTPPort + "','" + m_strZiphoneFTPID + "','" + m_strZiphoneFTPPW + "','" + m_strLocalFTPServerAddr + "','" + m_strLocalFTPPort + "','" + m_strLocalFTPID + "','" + m_strLocalFTPPW + "','" + m_strRecordLocalPath + "','O')";
+                    + m_strMyPhoneIp + "', " + "'" + m_strMyPCIp + "', '" + m_strSystemMethode + "', '" + m_strHookOffMethode + "', '" + SqlEscape(m_strCustPhoneNo) + "', '" + m_strMyPhoneNo + "', '" + m_strRecordCodec + "', '" + SqlEscape(m_strRecordFileName) + "', '" + m_strRecHTTPServer + "', '" + m_strRecHTTPPort + "', '" + m_strRecHTTPFolder + "', '" + m_strRecHTTPStoreMethode + "', '" + m_strRecHTTPCharacterset + "', '" + m_strZiPhoneType + "','" + m_strCallFlag + "','" + m_strZiphoneFTPServerAddr + "','" + m_strZiphoneFTPPort + "','" + m_strZiphoneFTPID + "','" + m_strZiphoneFTPPW + "','" + m_strLocalFTPServerAddr + "','" + m_strLocalFTPPort + "','" + m_strLocalFTPID + "','" + m_strLocalFTPPW + "','" + m_strRecordLocalPath + "','O')";
 
                     m_CMyMdb.InsertDB(strTemp);
                     m_nIndexDB = GetDBLastIndex();
@@ -166,7 +166,7 @@ namespace ElraRex
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
 
             String strTemp;
-            strTemp = "UPDATE TB_LOG SET CID = '" + EscapeSqlQuote(m_strCID) + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
+            strTemp = "UPDATE TB_LOG SET CID = '" + SqlEscape(m_strCID) + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strTemp);
             
         }
@@ -376,7 +376,7 @@ namespace ElraRex
                         m_strZiphoneRecordCreate = "S";
                         
                         string strZiphoneCreateDB;
-                        strZiphoneCreateDB = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + m_strZiphoneRecordSendResult + "', Rec_Ziphone_Create = '" + m_strZiphoneRecordCreate + "', Rec_Ziphone_Local_Path = '" + m_strRecordLocalPath + "', Rec_Ziphone_Name = '" + EscapeSqlQuote(m_strZiphoneRecordFileName) + "', Rec_Ziphone_Start_Date = '" + m_strZiphoneRecStartDate + "', Rec_Ziphone_Start_Time = '" + m_strZiphoneRecStartTime + "', Rec_Ziphone_IsLocal = '" + isLocal + "', Rec_FTP_Folder_MEM = '" + m_strZiphoneFTPFolder + "', Rec_Ziphone_Start = '210' WHERE [Index] = " + m_nIndexDB;
+                        strZiphoneCreateDB = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + m_strZiphoneRecordSendResult + "', Rec_Ziphone_Create = '" + m_strZiphoneRecordCreate + "', Rec_Ziphone_Local_Path = '" + m_strRecordLocalPath + "', Rec_Ziphone_Name = '" + SqlEscape(m_strZiphoneRecordFileName) + "', Rec_Ziphone_Start_Date = '" + m_strZiphoneRecStartDate + "', Rec_Ziphone_Start_Time = '" + m_strZiphoneRecStartTime + "', Rec_Ziphone_IsLocal = '" + isLocal + "', Rec_FTP_Folder_MEM = '" + m_strZiphoneFTPFolder + "', Rec_Ziphone_Start = '210' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strZiphoneCreateDB);
                         m_strCommandTemp = "RESE|" + m_strMessageVersion + "|";
                         m_strSendMessage = "|" + m_strZiphoneRecordFileName + "|S|210|M|" + m_strRecordLocalPath;
@@ -395,7 +395,7 @@ namespace ElraRex
                         if (m_strZiphoneChangeRecordFileName == e.filename)
                         {
                             strRecordChange = "S";
-                            string strChangeDB = "UPDATE TB_LOG SET Rec_Ziphone_Name = '" + EscapeSqlQuote(m_strZiphoneChangeRecordFileName) + "' WHERE Rec_Ziphone_Name = '" + EscapeSqlQuote(m_strZiphoneRecordFileName) + "'";
+                            string strChangeDB = "UPDATE TB_LOG SET Rec_Ziphone_Name = '" + SqlEscape(m_strZiphoneChangeRecordFileName) + "' WHERE Rec_Ziphone_Name = '" + SqlEscape(m_strZiphoneRecordFileName) + "'";
                             m_CMyMdb.UpdateDB(strChangeDB);
                         }
 
@@ -418,7 +418,7 @@ namespace ElraRex
                        + "', Rec_Ziphone_IsLocal = '" + isLocal
                        + "', Rec_File_Ziphone_Upload_Date = '" + m_strZiphoneFileUploadDate
                        + "', Rec_File_Ziphone_Upload_Time = '" + m_strZiphoneFileUploadTime
-                       + "' WHERE Rec_Ziphone_Name = '" + EscapeSqlQuote(e.filename) + "'";
+                       + "' WHERE Rec_Ziphone_Name = '" + SqlEscape(e.filename) + "'";
                     m_CMyMdb.UpdateDB(strTemp);
 
                     m_strCommandTemp = "SSRF|" + m_strMessageVersion + "|";
@@ -514,7 +514,7 @@ namespace ElraRex
                         String sTemp;
                         sTemp = "UPDATE TB_LOG SET Connect_End_Time = '" + m_strConnectEndTime + "', " + "HookOn_Methode = '" + m_strHookOnMethode
                         + "', " + "Call_End_Date = '" + m_strCallEndDate + "', " + "Call_End_Time = '" + m_strCallEndTime
-                        + "', " + "Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "', " + "Rec_Name = '" + EscapeSqlQuote(m_strRecordFileName)
+                        + "', " + "Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "', " + "Rec_Name = '" + SqlEscape(m_strRecordFileName)
                         + "', " + "Transfer = '" + m_strTransfer + "', " + "CallFlag = '" + m_strCallFlag  + "', " + "PartnerByeFlag = '" + m_strPartnerByeFlag
                         + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(sTemp);
@@ -575,7 +575,7 @@ namespace ElraRex
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
 
                     string strInbound;
-                    strInbound = "UPDATE TB_LOG SET Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallStartDate + "', Call_End_Time = '" + m_strCallStartTime + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
+                    strInbound = "UPDATE TB_LOG SET Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallStartDate + "', Call_End_Time = '" + m_strCallStartTime + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
                     m_CMyMdb.UpdateDB(strInbound);
                 }
                 else if(m_strCommand.CompareTo("PUPH") == 0)
@@ -600,7 +600,7 @@ namespace ElraRex
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
 
                         string strInbound;
-                        strInbound = "UPDATE TB_LOG SET Call_Start_Date = '" + m_strCallStartDate + "', Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallStartDate + "', Call_End_Time = '" + m_strCallStartTime + "', Cust_Phone = '" + EscapeSqlQuote(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
+                        strInbound = "UPDATE TB_LOG SET Call_Start_Date = '" + m_strCallStartDate + "', Answer_Methode = '" + m_strAnswerMethode + "', Call_Start_Time = '" + m_strCallStartTime + "', Call_End_Date = '" + m_strCallStartDate + "', Call_End_Time = '" + m_strCallStartTime + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strInbound);
                     }
                     else
@@ -610,12 +610,6 @@ namespace ElraRex
                 }
                 Console.WriteLine("tel Mode");
             }//IPMOD HOOK
-        }
-
-        //SQL 문자열 리터럴 안에 넣을 값의 작은따옴표를 이중으로 만든다.
-        private static string EscapeSqlQuote(string value)
-        {
-            return value == null ? value : value.Replace("'", "''");
         }
     }
 }

@@ -92,7 +92,7 @@ namespace ElraRex
 
 			string strSql1;
 			// Only Call_End_Time is written here, although the end date is read as well.
-			strSql1 = "UPDATE TB_LOG SET Missed_Call = '" + ToSqlText(m_strMissedCall) + "', Call_End_Time = '" + ToSqlText(m_strCallEndTime) + "', CallFlag = '" + ToSqlText(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB.ToString();
+			strSql1 = "UPDATE TB_LOG SET Missed_Call = '" + SqlEscape(m_strMissedCall) + "', Call_End_Time = '" + SqlEscape(m_strCallEndTime) + "', CallFlag = '" + SqlEscape(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB.ToString();
 			m_CMyMdb.UpdateDB(strSql1);
 			// The index is advanced before OnInitialization, so this row gets no further updates
 			// after the missed call.
@@ -146,10 +146,10 @@ namespace ElraRex
 			m_strHookOnMethode = "M";
 			
 			string strSql1;
-			strSql1 = "UPDATE TB_LOG SET Call_End_Time = '"  + ToSqlText(m_strCustEndTime)     + "', Call_End_Date = '" + ToSqlText(m_strCallEndDate)      + "', Connect_End_Time = '"    + ToSqlText(m_strConnectEndTime)  + "', "
-				    + "PartnerByeFlag = '" + ToSqlText(m_strPartnerByeFlag) + "', " 
-					+ "HookOn_Methode = '" + ToSqlText(m_strHookOnMethode)  + "', Cust_Phone = '"  + ToSqlText(m_strCustPhoneNo)    + "', Rec_Name = '"    + ToSqlText(m_strRecordFileName) + "', " 
-					+ "CallFlag = '"       + ToSqlText(m_strCallFlag)       + "' WHERE [Index] = "   + m_nIndexDB.ToString();
+			strSql1 = "UPDATE TB_LOG SET Call_End_Time = '"  + SqlEscape(m_strCustEndTime)     + "', Call_End_Date = '" + SqlEscape(m_strCallEndDate)      + "', Connect_End_Time = '"    + SqlEscape(m_strConnectEndTime)  + "', "
+				    + "PartnerByeFlag = '" + SqlEscape(m_strPartnerByeFlag) + "', " 
+					+ "HookOn_Methode = '" + SqlEscape(m_strHookOnMethode)  + "', Cust_Phone = '"  + SqlEscape(m_strCustPhoneNo)    + "', Rec_Name = '"    + SqlEscape(m_strRecordFileName) + "', " 
+					+ "CallFlag = '"       + SqlEscape(m_strCallFlag)       + "' WHERE [Index] = "   + m_nIndexDB.ToString();
 			m_CMyMdb.UpdateDB(strSql1);
 		}
 
@@ -332,8 +332,8 @@ namespace ElraRex
 					strRecEndFlag = "TRUE"; //LOCAL
 
 					nMaxIndex = GetDBLastIndex();
-					strSql = "UPDATE TB_LOG SET Rec_End_Time = '" + ToSqlText(m_strRecEndTime) + "', Rec_End_Date = '" + ToSqlText(m_strRecEndDate) + "', Rec_Send_Result = '" + ToSqlText(m_strRecordSendResult) + "', "
-						   + "Rec_End = '211', Rec_IsLocal = '" + strRecEndFlag + "', Rec_Ziphone_End_Date = '" + ToSqlText(m_strZiphoneRecEndDate) + "', Rec_Ziphone_End_Time = '" + ToSqlText(m_strZiphoneRecEndTime) + "' WHERE [Index] = " + nMaxIndex.ToString();
+					strSql = "UPDATE TB_LOG SET Rec_End_Time = '" + SqlEscape(m_strRecEndTime) + "', Rec_End_Date = '" + SqlEscape(m_strRecEndDate) + "', Rec_Send_Result = '" + SqlEscape(m_strRecordSendResult) + "', "
+						   + "Rec_End = '211', Rec_IsLocal = '" + strRecEndFlag + "', Rec_Ziphone_End_Date = '" + SqlEscape(m_strZiphoneRecEndDate) + "', Rec_Ziphone_End_Time = '" + SqlEscape(m_strZiphoneRecEndTime) + "' WHERE [Index] = " + nMaxIndex.ToString();
 					m_CMyMdb.UpdateDB(strSql);
 
 					//녹취 파일명 변경
@@ -356,9 +356,9 @@ namespace ElraRex
 					m_strRecordCreate = "S";
 					strRecEndFlag = "TRUE"; // LOCAL
 
-					strSql = "UPDATE TB_LOG SET Rec_Send_Result = '" + ToSqlText(m_strRecordSendResult) + "', Rec_Start_Date = '" + ToSqlText(m_strRecStartDate) + "', "
-						   + "Rec_Start_Time = '" + ToSqlText(m_strRecStartTime)  + "', Rec_Start = '210', Rec_Create = '" + ToSqlText(m_strRecordCreate) + "', "
-						   + "Rec_Local_Path = '" + ToSqlText(m_strRecordLocalPath) + "', Rec_Name = '" + ToSqlText(m_strRecordFileName) + "', Rec_IsLocal = '" + strRecEndFlag + "' WHERE [Index] = " + m_nIndexDB.ToString();
+					strSql = "UPDATE TB_LOG SET Rec_Send_Result = '" + SqlEscape(m_strRecordSendResult) + "', Rec_Start_Date = '" + SqlEscape(m_strRecStartDate) + "', "
+						   + "Rec_Start_Time = '" + SqlEscape(m_strRecStartTime)  + "', Rec_Start = '210', Rec_Create = '" + SqlEscape(m_strRecordCreate) + "', "
+						   + "Rec_Local_Path = '" + SqlEscape(m_strRecordLocalPath) + "', Rec_Name = '" + SqlEscape(m_strRecordFileName) + "', Rec_IsLocal = '" + strRecEndFlag + "' WHERE [Index] = " + m_nIndexDB.ToString();
 					m_CMyMdb.UpdateDB(strSql);
 	#endregion
 					break;
@@ -509,9 +509,9 @@ namespace ElraRex
 					ServerSendMessage(m_strCommandTemp, m_strSendMessage, 4);
 
 					string strSql2;
-					strSql2 = "UPDATE TB_LOG SET Call_End_Date = '" + ToSqlText(m_strCallEndDate) + "', Call_End_Time = '" + ToSqlText(m_strCallEndTime) + "', " 
-							+ "Bell_IN = '" + ToSqlText(m_strBellIN) + "', Transfer = '" + ToSqlText(m_strTransfer) + "', Trans_Mode = '" + ToSqlText(m_strTransMode) + "', "
-							+ "CallFlag = '" + ToSqlText(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB.ToString();
+					strSql2 = "UPDATE TB_LOG SET Call_End_Date = '" + SqlEscape(m_strCallEndDate) + "', Call_End_Time = '" + SqlEscape(m_strCallEndTime) + "', " 
+							+ "Bell_IN = '" + SqlEscape(m_strBellIN) + "', Transfer = '" + SqlEscape(m_strTransfer) + "', Trans_Mode = '" + SqlEscape(m_strTransMode) + "', "
+							+ "CallFlag = '" + SqlEscape(m_strCallFlag) + "' WHERE [Index] = " + m_nIndexDB.ToString();
 					m_CMyMdb.UpdateDB(strSql2);
 					break;
 				}
@@ -537,15 +537,15 @@ namespace ElraRex
 							+ "[Rec_FTP_IP_MEM], [Rec_FTP_Port_MEM], [Rec_FTP_ID_MEM], [Rec_FTP_PW_MEM], "
 							+ "[Rec_FTP_IP_PC], [Rec_FTP_Port_PC], [Rec_FTP_ID_PC], [Rec_FTP_PW_PC], [Rec_Local_Path], "
 							+ "[Rec_Codec], [In_Out]) "
-							+ "values ('" + ToSqlText(m_strCallStartDate) + "','" + ToSqlText(m_strConnectStartTime) + "','" 
-							+ ToSqlText(m_strConnectEndTime) + "','" + ToSqlText(m_strSystemMethode) + "','" + ToSqlText(m_strAnswerMethode) + "','"
-							+ ToSqlText(m_strCallStartTime) + "','" + ToSqlText(m_strCallStartDate) + "','" + ToSqlText(m_strCallEndTime) + "','"  
-							+ ToSqlText(m_strCustPhoneNo) + "','" + ToSqlText(m_strMyPhoneNo) + "','" + ToSqlText(m_strMyPhoneIp) + "','" + ToSqlText(m_strMyPCIp) + "','"
-							+ ToSqlText(m_strRecHTTPServer) + "', '" + ToSqlText(m_strRecHTTPPort) + "', '" + ToSqlText(m_strRecHTTPFolder) + "', '" + ToSqlText(m_strRecHTTPStoreMethode) + "', '" + ToSqlText(m_strRecHTTPCharacterset) + "', '"
-							+ ToSqlText(m_strZiPhoneVersion) + "', '" + ToSqlText(m_strZiPhoneType) + "','" + ToSqlText(m_strCallFlag) + "','" + ToSqlText(m_strSipCallID) + "','" + ToSqlText(m_strCID) + "','"
-							+ ToSqlText(m_strZiphoneFTPServerAddr) + "','" + ToSqlText(m_strZiphoneFTPPort) + "','" + ToSqlText(m_strZiphoneFTPID) + "','" + ToSqlText(m_strZiphoneFTPPW) + "','"
-							+ ToSqlText(m_strLocalFTPServerAddr) + "','" + ToSqlText(m_strLocalFTPPort) + "','" + ToSqlText(m_strLocalFTPID) + "','" + ToSqlText(m_strLocalFTPPW) + "','" + ToSqlText(m_strRecordLocalPath) + "','"
-							+ ToSqlText(m_strRecordCodec) + "', 'I')";
+							+ "values ('" + SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strConnectStartTime) + "','" 
+							+ SqlEscape(m_strConnectEndTime) + "','" + SqlEscape(m_strSystemMethode) + "','" + SqlEscape(m_strAnswerMethode) + "','"
+							+ SqlEscape(m_strCallStartTime) + "','" + SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strCallEndTime) + "','"  
+							+ SqlEscape(m_strCustPhoneNo) + "','" + SqlEscape(m_strMyPhoneNo) + "','" + SqlEscape(m_strMyPhoneIp) + "','" + SqlEscape(m_strMyPCIp) + "','"
+							+ SqlEscape(m_strRecHTTPServer) + "', '" + SqlEscape(m_strRecHTTPPort) + "', '" + SqlEscape(m_strRecHTTPFolder) + "', '" + SqlEscape(m_strRecHTTPStoreMethode) + "', '" + SqlEscape(m_strRecHTTPCharacterset) + "', '"
+							+ SqlEscape(m_strZiPhoneVersion) + "', '" + SqlEscape(m_strZiPhoneType) + "','" + SqlEscape(m_strCallFlag) + "','" + SqlEscape(m_strSipCallID) + "','" + SqlEscape(m_strCID) + "','"
+							+ SqlEscape(m_strZiphoneFTPServerAddr) + "','" + SqlEscape(m_strZiphoneFTPPort) + "','" + SqlEscape(m_strZiphoneFTPID) + "','" + SqlEscape(m_strZiphoneFTPPW) + "','"
+							+ SqlEscape(m_strLocalFTPServerAddr) + "','" + SqlEscape(m_strLocalFTPPort) + "','" + SqlEscape(m_strLocalFTPID) + "','" + SqlEscape(m_strLocalFTPPW) + "','" + SqlEscape(m_strRecordLocalPath) + "','"
+							+ SqlEscape(m_strRecordCodec) + "', 'I')";
 					m_CMyMdb.InsertDB(strSql3);
 					// The new row is found through the last index right after the insert, which
 					// assumes nothing else inserts rows in between.
@@ -566,19 +566,8 @@ namespace ElraRex
 			m_strSipCallID = e.szCallid;
 			
 			// The call ID is attached to the row that m_nIndexDB currently points at.
-			string strSql7 = "UPDATE TB_LOG SET SIP_Call_ID = '" + ToSqlText(m_strSipCallID) + "' WHERE [Index] = " + m_nIndexDB.ToString();
+			string strSql7 = "UPDATE TB_LOG SET SIP_Call_ID = '" + SqlEscape(m_strSipCallID) + "' WHERE [Index] = " + m_nIndexDB.ToString();
 			m_CMyMdb.UpdateDB(strSql7);
-		}
-
-		/// <summary>
-		/// Null becomes an empty string, and single quotes are doubled for SQL text literals. For
-		/// example, O'Neil becomes O''Neil.
-		/// </summary>
-		private string ToSqlText(string strValue)
-		{
-			if(strValue == null)
-				return "";
-			return strValue.Replace("'", "''");
 		}
 
 		/// <summary>

@@ -134,11 +134,11 @@ namespace ElraRex
                     strQuery = "insert into [TB_LOG] ([Call_Start_Date], [Call_Start_Time], [Call_End_Date], [Call_End_Time], [Bell_IN], [Agent_Phone], [Phone_IP], [PC_IP], " +
                         "[Rec_Http_Server], [Rec_Http_Port], [Rec_Http_Folder], [Rec_Http_Methode], [Rec_Http_Char], [Phone_VER], [System_Methode], [ZiPhone_Type], [CallFlag], " +
                         "[Rec_FTP_IP_MEM], [Rec_FTP_Port_MEM], [Rec_FTP_ID_MEM], [Rec_FTP_PW_MEM], [Rec_FTP_IP_PC], [Rec_FTP_Port_PC], [Rec_FTP_ID_PC], [Rec_FTP_PW_PC], [Rec_Local_Path], [Rec_Codec], [In_Out]) values ('" +
-                        SqlText(m_strCallStartDate) + "','" + SqlText(m_strCallStartTime) + "','" + SqlText(m_strCallStartDate) + "','" + SqlText(m_strCallStartTime) + "','" + SqlText(m_strBellIN) + "','" +
-                        SqlText(m_strMyPhoneNo) + "','" + SqlText(m_strMyPhoneIp) + "','" + SqlText(m_strMyPCIp) + "', '" + SqlText(m_strRecHTTPServer) + "', '" + SqlText(m_strRecHTTPPort) + "', '" +
-                        SqlText(m_strRecHTTPFolder) + "', '" + SqlText(m_strRecHTTPStoreMethode) + "', '" + SqlText(m_strRecHTTPCharacterset) + "', '" + SqlText(m_strZiPhoneVersion) + "', '" + SqlText(m_strSystemMethode) +
-                        "','" + SqlText(m_strZiPhoneType) + "','" + SqlText(m_strCallFlag) + "','" + SqlText(m_strZiphoneFTPServerAddr) + "','" + SqlText(m_strZiphoneFTPPort) + "','" + SqlText(m_strZiphoneFTPID) + "','" + SqlText(m_strZiphoneFTPPW) +
-                        "','" + SqlText(m_strLocalFTPServerAddr) + "','" + SqlText(m_strLocalFTPPort) + "','" + SqlText(m_strLocalFTPID) + "','" + SqlText(m_strLocalFTPPW) + "','" + SqlText(m_strRecordLocalPath) + "','" + SqlText(m_strRecordCodec) + "', 'I')";
+                        SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strCallStartTime) + "','" + SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strCallStartTime) + "','" + SqlEscape(m_strBellIN) + "','" +
+                        SqlEscape(m_strMyPhoneNo) + "','" + SqlEscape(m_strMyPhoneIp) + "','" + SqlEscape(m_strMyPCIp) + "', '" + SqlEscape(m_strRecHTTPServer) + "', '" + SqlEscape(m_strRecHTTPPort) + "', '" +
+                        SqlEscape(m_strRecHTTPFolder) + "', '" + SqlEscape(m_strRecHTTPStoreMethode) + "', '" + SqlEscape(m_strRecHTTPCharacterset) + "', '" + SqlEscape(m_strZiPhoneVersion) + "', '" + SqlEscape(m_strSystemMethode) +
+                        "','" + SqlEscape(m_strZiPhoneType) + "','" + SqlEscape(m_strCallFlag) + "','" + SqlEscape(m_strZiphoneFTPServerAddr) + "','" + SqlEscape(m_strZiphoneFTPPort) + "','" + SqlEscape(m_strZiphoneFTPID) + "','" + SqlEscape(m_strZiphoneFTPPW) +
+                        "','" + SqlEscape(m_strLocalFTPServerAddr) + "','" + SqlEscape(m_strLocalFTPPort) + "','" + SqlEscape(m_strLocalFTPID) + "','" + SqlEscape(m_strLocalFTPPW) + "','" + SqlEscape(m_strRecordLocalPath) + "','" + SqlEscape(m_strRecordCodec) + "', 'I')";
 
                     m_CMyMdb.InsertDB(strQuery); 
 
@@ -155,7 +155,7 @@ namespace ElraRex
                     // The bell-end update uses the newest index in the database, not m_nIndexDB.
                     // It assumes no other row was inserted since ringing started.
                     nIndex = GetDBLastIndex();
-                    strQueryTemp = "UPDATE TB_LOG SET Call_End_Date = '" + SqlText(m_strBellEndDate) + "', Call_End_Time = '" + SqlText(m_strBellEndTime) + "', Bell_IN = 'F' WHERE [Index] = " + nIndex.ToString();
+                    strQueryTemp = "UPDATE TB_LOG SET Call_End_Date = '" + SqlEscape(m_strBellEndDate) + "', Call_End_Time = '" + SqlEscape(m_strBellEndTime) + "', Bell_IN = 'F' WHERE [Index] = " + nIndex.ToString();
                     m_CMyMdb.UpdateDB(strQueryTemp);
                     break;
             }
@@ -184,7 +184,7 @@ namespace ElraRex
             
             // Only the time of connection is stored. The date reused is the call start date set at
             // ring or dial time.
-            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlText(m_strCallStartDate) + "', Connect_Start_Time = '" + SqlText(m_strConnectStartTime) + "', Connect_End_Time = '" + SqlText(m_strConnectEndTime) + "' WHERE [Index] = " + m_nIndexDB;
+            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlEscape(m_strCallStartDate) + "', Connect_Start_Time = '" + SqlEscape(m_strConnectStartTime) + "', Connect_End_Time = '" + SqlEscape(m_strConnectEndTime) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strQuery);
 
             m_bIsCall = true;
@@ -201,7 +201,7 @@ namespace ElraRex
 
             m_strSipCallID = e.szCallid;
             
-            strQuery = "UPDATE TB_LOG SET SIP_Call_ID = '" + SqlText(m_strSipCallID) + "' WHERE [Index] = " + m_nIndexDB;
+            strQuery = "UPDATE TB_LOG SET SIP_Call_ID = '" + SqlEscape(m_strSipCallID) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strQuery);
         }
 
@@ -262,11 +262,11 @@ namespace ElraRex
                     strQuery = "insert into [TB_LOG] ([Call_Start_Date], [Call_Start_Time], [Call_End_Date], [Call_End_Time], [Phone_VER], [Phone_IP], [PC_IP], " +
                         "[System_Methode], [HookOff_Methode], [Cust_Phone], [Agent_Phone], [Rec_Name], [Rec_Http_Server], [Rec_Http_Port], [Rec_Http_Folder], [Rec_Http_Methode], " +
                         "[Rec_Http_Char], [ZiPhone_Type], [CallFlag], [Rec_FTP_IP_MEM], [Rec_FTP_Port_MEM], [Rec_FTP_ID_MEM], [Rec_FTP_PW_MEM], [Rec_FTP_IP_PC], [Rec_FTP_Port_PC], [Rec_FTP_ID_PC], [Rec_FTP_PW_PC], [Rec_Local_Path], [Rec_Codec], [In_Out]) values ('" +
-                        SqlText(m_strCallStartDate) + "','" + SqlText(m_strCallStartTime) + "', '" + SqlText(m_strCallStartDate) + "','" + SqlText(m_strCallStartTime) + "', '" + SqlText(m_strZiPhoneVersion) + "', '" + SqlText(m_strMyPhoneIp) + "', '" + SqlText(m_strMyPCIp) + "', '" +
-                        SqlText(m_strSystemMethode) + "', '" + SqlText(m_strHookOffMethode) + "', '" + SqlText(m_strCustPhoneNo) + "', '" + SqlText(m_strMyPhoneNo) + "', '" + SqlText(m_strRecordFileName) + "', '" +
-                        SqlText(m_strRecHTTPServer) + "', '" + SqlText(m_strRecHTTPPort) + "', '" + SqlText(m_strRecHTTPFolder) + "', '" + SqlText(m_strRecHTTPStoreMethode) + "', '" + SqlText(m_strRecHTTPCharacterset) + "', '" +
-                        SqlText(m_strZiPhoneType) + "','" + SqlText(m_strCallFlag) + "','" + SqlText(m_strZiphoneFTPServerAddr) + "','" + SqlText(m_strZiphoneFTPPort) + "','" + SqlText(m_strZiphoneFTPID) + "','" + SqlText(m_strZiphoneFTPPW) +
-                        "','"+SqlText(m_strLocalFTPServerAddr)+"','"+SqlText(m_strLocalFTPPort)+"','"+SqlText(m_strLocalFTPID)+"','"+SqlText(m_strLocalFTPPW)+"','"+SqlText(m_strRecordLocalPath)+"','"+SqlText(m_strRecordCodec)+"', 'O')";
+                        SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strCallStartTime) + "', '" + SqlEscape(m_strCallStartDate) + "','" + SqlEscape(m_strCallStartTime) + "', '" + SqlEscape(m_strZiPhoneVersion) + "', '" + SqlEscape(m_strMyPhoneIp) + "', '" + SqlEscape(m_strMyPCIp) + "', '" +
+                        SqlEscape(m_strSystemMethode) + "', '" + SqlEscape(m_strHookOffMethode) + "', '" + SqlEscape(m_strCustPhoneNo) + "', '" + SqlEscape(m_strMyPhoneNo) + "', '" + SqlEscape(m_strRecordFileName) + "', '" +
+                        SqlEscape(m_strRecHTTPServer) + "', '" + SqlEscape(m_strRecHTTPPort) + "', '" + SqlEscape(m_strRecHTTPFolder) + "', '" + SqlEscape(m_strRecHTTPStoreMethode) + "', '" + SqlEscape(m_strRecHTTPCharacterset) + "', '" +
+                        SqlEscape(m_strZiPhoneType) + "','" + SqlEscape(m_strCallFlag) + "','" + SqlEscape(m_strZiphoneFTPServerAddr) + "','" + SqlEscape(m_strZiphoneFTPPort) + "','" + SqlEscape(m_strZiphoneFTPID) + "','" + SqlEscape(m_strZiphoneFTPPW) +
+                        "','"+SqlEscape(m_strLocalFTPServerAddr)+"','"+SqlEscape(m_strLocalFTPPort)+"','"+SqlEscape(m_strLocalFTPID)+"','"+SqlEscape(m_strLocalFTPPW)+"','"+SqlEscape(m_strRecordLocalPath)+"','"+SqlEscape(m_strRecordCodec)+"', 'O')";
                     m_CMyMdb.InsertDB(strQuery);
 
                     // This makes the new outbound row the target of all later "WHERE [Index] =
@@ -296,7 +296,7 @@ namespace ElraRex
             m_strSendMessage = "|" + m_strCID;
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 24);
             
-            strQuery = "UPDATE TB_LOG SET CID = '" + SqlText(m_strCID) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
+            strQuery = "UPDATE TB_LOG SET CID = '" + SqlEscape(m_strCID) + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB;
             m_CMyMdb.UpdateDB(strQuery);
         }
 
@@ -422,9 +422,9 @@ namespace ElraRex
                         }
                         m_strZiphoneRecordSendResult = "516";
                         m_strZiphoneRecordCreate = "S";
-                        strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + SqlText(m_strZiphoneRecordSendResult) + "', Rec_Ziphone_Create = '" + SqlText(m_strZiphoneRecordCreate) +
-                            "', Rec_Ziphone_Local_Path = '" + SqlText(m_strRecordLocalPath) + "', Rec_Ziphone_Name = '" + SqlText(m_strZiphoneRecordFileName) + "', Rec_Ziphone_Start_Date = '" +
-                            SqlText(m_strZiphoneRecStartDate) + "', Rec_Ziphone_Start_Time = '" + SqlText(m_strZiphoneRecStartTime) + "', Rec_Ziphone_IsLocal = '" + strIsLoc + "', Rec_FTP_Folder_MEM = '" + SqlText(m_strZiphoneFTPFolder) + "', Rec_Ziphone_Start = '210' WHERE [Index] = " + m_nIndexDB;
+                        strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + SqlEscape(m_strZiphoneRecordSendResult) + "', Rec_Ziphone_Create = '" + SqlEscape(m_strZiphoneRecordCreate) +
+                            "', Rec_Ziphone_Local_Path = '" + SqlEscape(m_strRecordLocalPath) + "', Rec_Ziphone_Name = '" + SqlEscape(m_strZiphoneRecordFileName) + "', Rec_Ziphone_Start_Date = '" +
+                            SqlEscape(m_strZiphoneRecStartDate) + "', Rec_Ziphone_Start_Time = '" + SqlEscape(m_strZiphoneRecStartTime) + "', Rec_Ziphone_IsLocal = '" + strIsLoc + "', Rec_FTP_Folder_MEM = '" + SqlEscape(m_strZiphoneFTPFolder) + "', Rec_Ziphone_Start = '210' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strQuery);
                       
                         m_strCommandTemp = "RESE|" + m_strMessageVersion + "|";
@@ -448,7 +448,7 @@ namespace ElraRex
                         {
                             strRet = "S";
                             // Change DB RecordFileName
-                            strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Name = '" + SqlText(m_strZiphoneChangeRecordFileName) + "' WHERE Rec_Ziphone_Name = '" + SqlText(m_strZiphoneRecordFileName) + "'";
+                            strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Name = '" + SqlEscape(m_strZiphoneChangeRecordFileName) + "' WHERE Rec_Ziphone_Name = '" + SqlEscape(m_strZiphoneRecordFileName) + "'";
                             m_CMyMdb.UpdateDB(strQuery);
                         }
 
@@ -466,8 +466,8 @@ namespace ElraRex
 
                     // Rows are matched by the name the phone reports. If the name was not stored
                     // at record start, no row is updated.
-                    strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + SqlText(m_strZiphoneRecordSendResult) + "', Rec_Ziphone_Create = '" + SqlText(m_strZiphoneRecordCreate) +
-                         "', Rec_Ziphone_End_Date = '" + SqlText(m_strZiphoneRecEndDate) + "', Rec_Ziphone_End_Time = '" + SqlText(m_strZiphoneRecEndTime) + "', Rec_Ziphone_IsLocal = '" + strIsLoc + "', Rec_File_Ziphone_Upload_Date = '" + SqlText(m_strZiphoneFileUploadDate) + "', Rec_File_Ziphone_Upload_Time = '" + SqlText(m_strZiphoneFileUploadTime) + "' WHERE Rec_Ziphone_Name = '" + SqlText(e.szFileName) + "'";
+                    strQuery = "UPDATE TB_LOG SET Rec_Ziphone_Send_Result = '" + SqlEscape(m_strZiphoneRecordSendResult) + "', Rec_Ziphone_Create = '" + SqlEscape(m_strZiphoneRecordCreate) +
+                         "', Rec_Ziphone_End_Date = '" + SqlEscape(m_strZiphoneRecEndDate) + "', Rec_Ziphone_End_Time = '" + SqlEscape(m_strZiphoneRecEndTime) + "', Rec_Ziphone_IsLocal = '" + strIsLoc + "', Rec_File_Ziphone_Upload_Date = '" + SqlEscape(m_strZiphoneFileUploadDate) + "', Rec_File_Ziphone_Upload_Time = '" + SqlEscape(m_strZiphoneFileUploadTime) + "' WHERE Rec_Ziphone_Name = '" + SqlEscape(e.szFileName) + "'";
 
                     m_CMyMdb.UpdateDB(strQuery);
 
@@ -542,7 +542,7 @@ namespace ElraRex
 
                         // Connect end and agent end are both set to the local hang-up time.
                         m_strConnectEndTime = m_strAgentEndTime = m_strCallEndTime;
-                        strQuery = "UPDATE TB_LOG SET Connect_End_Time = '" + SqlText(m_strConnectEndTime) + "', HookOn_Methode = '" + SqlText(m_strHookOnMethode) + "', Call_End_Date = '" + SqlText(m_strCallEndDate) + "', Call_End_Time = '" + SqlText(m_strCallEndTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "', Rec_Name = '" + SqlText(m_strRecordFileName) + "', Transfer = '" + SqlText(m_strTransfer) + "', CallFlag = '" + SqlText(m_strCallFlag) + "', PartnerByeFlag = '" + SqlText(m_strPartnerByeFlag) + "' WHERE [Index] = " + m_nIndexDB;
+                        strQuery = "UPDATE TB_LOG SET Connect_End_Time = '" + SqlEscape(m_strConnectEndTime) + "', HookOn_Methode = '" + SqlEscape(m_strHookOnMethode) + "', Call_End_Date = '" + SqlEscape(m_strCallEndDate) + "', Call_End_Time = '" + SqlEscape(m_strCallEndTime) + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "', Rec_Name = '" + SqlEscape(m_strRecordFileName) + "', Transfer = '" + SqlEscape(m_strTransfer) + "', CallFlag = '" + SqlEscape(m_strCallFlag) + "', PartnerByeFlag = '" + SqlEscape(m_strPartnerByeFlag) + "' WHERE [Index] = " + m_nIndexDB;
                         m_CMyMdb.UpdateDB(strQuery);
 
                         Console.WriteLine(strQuery);
@@ -609,7 +609,7 @@ namespace ElraRex
                         m_strCommandTemp = "ANPH|" + m_strMessageVersion + "|";
                         m_strSendMessage = "|" + m_strAnswerMethode + "|" + strCallFlag;
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
-                        strQuery = "UPDATE TB_LOG SET Answer_Methode = '" + SqlText(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlText(m_strCallStartTime) + "', Call_End_Date = '" + SqlText(m_strCallStartDate) + "', Call_End_Time = '" + SqlText(m_strCallStartTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB.ToString();
+                        strQuery = "UPDATE TB_LOG SET Answer_Methode = '" + SqlEscape(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlEscape(m_strCallStartTime) + "', Call_End_Date = '" + SqlEscape(m_strCallStartDate) + "', Call_End_Time = '" + SqlEscape(m_strCallStartTime) + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB.ToString();
                         m_CMyMdb.UpdateDB(strQuery);
                     }
                     else if (m_strCommand.CompareTo("PUPH") == 0) // Pickup
@@ -631,7 +631,7 @@ namespace ElraRex
                             m_strCommandTemp = "ANPH|" + m_strMessageVersion + "|";
                             m_strSendMessage = "|" + m_strAnswerMethode + "|" + strCallFlag;
                             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
-                            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlText(m_strCallStartDate) + "', Answer_Methode = '" + SqlText(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlText(m_strCallStartTime) + "', Call_End_Date = '" + SqlText(m_strCallStartDate) + "', Call_End_Time = '" + SqlText(m_strCallStartTime) + "', Cust_Phone = '" + SqlText(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB.ToString();
+                            strQuery = "UPDATE TB_LOG SET Call_Start_Date = '" + SqlEscape(m_strCallStartDate) + "', Answer_Methode = '" + SqlEscape(m_strAnswerMethode) + "', Call_Start_Time = '" + SqlEscape(m_strCallStartTime) + "', Call_End_Date = '" + SqlEscape(m_strCallStartDate) + "', Call_End_Time = '" + SqlEscape(m_strCallStartTime) + "', Cust_Phone = '" + SqlEscape(m_strCustPhoneNo) + "' WHERE [Index] = " + m_nIndexDB.ToString();
                             m_CMyMdb.UpdateDB(strQuery);
                         }
                         else
@@ -724,14 +724,6 @@ namespace ElraRex
         private void axZiphonexusb1_DevSelectCodec(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevSelectCodecEvent e)
         {
             OnLogWriteFile("axZiphonexusb1_DevSelectCodec - " + e.nCodec.ToString());
-        }
-
-        private static string SqlText(string strValue)
-        {
-            // Doubling each single quote keeps a value inside its '...' SQL literal, so O'Neil is
-            // written as O''Neil. A null input gives back null, and string concatenation then adds
-            // nothing between the quotes.
-            return strValue == null ? null : strValue.Replace("'", "''");
         }
     }
 }
