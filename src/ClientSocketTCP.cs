@@ -15,14 +15,14 @@ namespace ElraRex
         private Form1 m_ParentForm;
 
         public event TcpClientConnectedEventHandle tcpConnectedEvt;
-        public event TcpClientDisConnectedEventHandle tcpDiconnectedEvt;
-        public event TcpClientRecievedMsgEventHandle tcpCltRcvEvt;
+        public event TcpClientDisConnectedEventHandle tcpDisconnectedEvt;
+        public event TcpClientReceivedMsgEventHandle tcpCltRcvEvt;
         
         public delegate void TcpClientConnectedEventHandle();
         public delegate void TcpClientDisConnectedEventHandle();
-        public delegate void TcpClientRecievedMsgEventHandle(byte[] rcvMsg);
+        public delegate void TcpClientReceivedMsgEventHandle(byte[] rcvMsg);
         
-        private bool onRecieve = true;
+        private bool onReceive = true;
 
         public ClientSocketTCP(Form1 main)
         {
@@ -31,19 +31,19 @@ namespace ElraRex
         /// <summary>
         /// Socket 생성.
         /// </summary>
-        public bool socketClientInit(String ipaddress, String iPort)
+        public bool socketClientInit(String ipaddress, String port)
         {
             try
             {
                 // Bad address or port text throws here and, like a refused connection, ends in a
                 // false return.
-                IPEndPoint epServer = new IPEndPoint(IPAddress.Parse(ipaddress), int.Parse(iPort));
+                IPEndPoint epServer = new IPEndPoint(IPAddress.Parse(ipaddress), int.Parse(port));
                 tcpClient = new TcpClient();
 
                 // Connect blocks the caller until the server answers or the attempt fails.
                 tcpClient.Connect(epServer);
 
-                recieveThread();
+                receiveThread();
 
                 return true;
             }
@@ -70,7 +70,7 @@ namespace ElraRex
         }
 
         //Listener가 잡힐때까지 바쁘게 기다리는것이 아닌 listener가 있어야 할 Port에 메시지 수신을 대기.
-        public void recieveThread()
+        public void receiveThread()
         {
             tcpClientRcvThread = new Thread(new ThreadStart(tcpClientThread));
             // A background thread does not keep the process running after the main form exits.
@@ -93,11 +93,11 @@ namespace ElraRex
                     tcpConnectedEvt();
                 }
 
-                onRecieve = true;
+                onReceive = true;
 
                 NetworkStream srmStream = tcpClient.GetStream();
                 
-                while (onRecieve)
+                while (onReceive)
                 {
                     // 연결이 된 경우 사용자가 보낸 메시지를 받을때까지 대기.
                     Byte[] rcvMsg = new byte[1024];
@@ -118,27 +118,27 @@ namespace ElraRex
                     }
                     else
                     {
-                        onRecieve = false;
+                        onReceive = false;
                     }
                 }
 
                 tcpClientStop();
 
                 // The server closed the connection.
-                if (tcpDiconnectedEvt != null)
+                if (tcpDisconnectedEvt != null)
                 {
-                    tcpDiconnectedEvt();
+                    tcpDisconnectedEvt();
                 }
             }
             catch (Exception )
             {                
-                onRecieve = false;
+                onReceive = false;
 
                 tcpClientStop();
 
-                if (tcpDiconnectedEvt != null)
+                if (tcpDisconnectedEvt != null)
                 {
-                    tcpDiconnectedEvt();
+                    tcpDisconnectedEvt();
                 }
             }
         }

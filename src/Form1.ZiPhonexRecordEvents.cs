@@ -697,7 +697,7 @@ namespace ElraRex
 			return strTempStr;
 		}
 
-		public void SetTextToReceiveBox(string strData)
+		public void SetTextToSendBox(string strData)
 		{
 			textBox_SendMessage.Text = strData;
 		}

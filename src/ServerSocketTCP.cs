@@ -15,10 +15,10 @@ namespace ElraRex
         private Hashtable HTSocketHolder = new Hashtable();
         private Hashtable HTThreadHolder = new Hashtable();
         private Form1 m_ParentForm;
-        private TcpListener m_ServerTCPListner;
-        private static long m_ConnectedSockedCount = 0;
+        private TcpListener m_ServerTCPListener;
+        private static long m_ConnectedSocketCount = 0;
         private int MaximumConnected = 5000;
-        private Socket TCPListnerAcceptSocket;
+        private Socket TCPListenerAcceptSocket;
 
         protected int m_nPort_TCP;
 
@@ -57,7 +57,7 @@ namespace ElraRex
         {
             try
             {
-                if(TCPListnerAcceptSocket.Connected)
+                if(TCPListenerAcceptSocket.Connected)
                 {
                     byte[]  SendMsg;
                     // Surrounding whitespace is trimmed, and the text is sent as UTF-16
@@ -65,10 +65,10 @@ namespace ElraRex
                     string strSendMsg = string.Format("{0}", strMSG.Trim());
 
                     SendMsg = System.Text.Encoding.Unicode.GetBytes(strSendMsg);
-                    TCPListnerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
+                    TCPListenerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
 
                     m_ParentForm.OnLogWriteFile("Send - " + strMSG);
-					m_ParentForm.SetTextToReceiveBox(strMSG);
+					m_ParentForm.SetTextToSendBox(strMSG);
                     return true;
                 }
                 else // Not Connected Socket
@@ -92,13 +92,13 @@ namespace ElraRex
         {
             try
             {
-                if (TCPListnerAcceptSocket.Connected)
+                if (TCPListenerAcceptSocket.Connected)
                 {
                     byte[]  SendMsg;
                     string strSendMsg = string.Format("{0}", strMSG.Trim());
 
                     SendMsg = System.Text.Encoding.Unicode.GetBytes(strSendMsg);
-                    TCPListnerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
+                    TCPListenerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
                     return true;
                 }
                 else // Not Connected Socket
@@ -119,32 +119,32 @@ namespace ElraRex
             {
                 // Every accepted socket replaces the one used by SendMSG and SendDummyMSG, so
                 // replies always go to the most recent client.
-                TCPListnerAcceptSocket = m_ServerTCPListner.AcceptSocket();
+                TCPListenerAcceptSocket = m_ServerTCPListener.AcceptSocket();
 
                 // Keys cycle within 1 to 5000; after 5000 the counter restarts at 1, and the loop
                 // below skips keys still in use.
-                if(m_ConnectedSockedCount < 5000)
-                    Interlocked.Increment(ref m_ConnectedSockedCount);
+                if(m_ConnectedSocketCount < 5000)
+                    Interlocked.Increment(ref m_ConnectedSocketCount);
                 else
-                    m_ConnectedSockedCount = 1;
+                    m_ConnectedSocketCount = 1;
 
                 // Once MaximumConnected sockets are held, a newly accepted socket gets no reader
                 // thread and is not stored, but it still becomes the send target.
                 if(HTSocketHolder.Count < MaximumConnected)
                 {
-                    while (HTSocketHolder.Contains(m_ConnectedSockedCount)) 
+                    while (HTSocketHolder.Contains(m_ConnectedSocketCount)) 
                     {
-                        Interlocked.Increment(ref m_ConnectedSockedCount);
+                        Interlocked.Increment(ref m_ConnectedSocketCount);
                     }
                     
                     Thread thSocket = new Thread(new ParameterizedThreadStart(ReadingServerSocket));
 
                     lock(this)
                     {
-                        HTSocketHolder.Add(m_ConnectedSockedCount, TCPListnerAcceptSocket);
-                        HTThreadHolder.Add(m_ConnectedSockedCount, thSocket);
+                        HTSocketHolder.Add(m_ConnectedSocketCount, TCPListenerAcceptSocket);
+                        HTThreadHolder.Add(m_ConnectedSocketCount, thSocket);
                     }
-                    thSocket.Start(m_ConnectedSockedCount);
+                    thSocket.Start(m_ConnectedSocketCount);
                 }
             }
         }
@@ -238,15 +238,15 @@ namespace ElraRex
 
         public void StartServer()
         {
-            m_ServerTCPListner = new TcpListener(m_nPort_TCP);
-            m_ServerTCPListner.Start();
+            m_ServerTCPListener = new TcpListener(m_nPort_TCP);
+            m_ServerTCPListener.Start();
 
             try
             {
                 Thread ServerTCP = new Thread(new ThreadStart(WaitingFromClientConnect));
                 // The accept thread is stored under the counter's current value, which a reader
                 // can later take as its key; the Add throws if that key is already present.
-                HTThreadHolder.Add(m_ConnectedSockedCount, ServerTCP);
+                HTThreadHolder.Add(m_ConnectedSocketCount, ServerTCP);
                 ServerTCP.Start();
             }
             catch (System.Exception e)
@@ -276,9 +276,9 @@ namespace ElraRex
                 }
             }
             
-            if(m_ServerTCPListner != null)
+            if(m_ServerTCPListener != null)
             {
-                m_ServerTCPListner.Stop();
+                m_ServerTCPListener.Stop();
             }
         }
     }
