@@ -249,16 +249,16 @@ namespace ElraRex
 
             OnLogWriteFile("HttpDownload - " + strDownloadUrl + ", " + strFilePath);
 
-            string strTempFilePath = "";
+            string strLastChar = "";
             string strDownloadFileName = "";
             bool bResult = false;
             try
             {
-                strTempFilePath = strFilePath.Substring(strFilePath.Length - 1);
+                strLastChar = strFilePath.Substring(strFilePath.Length - 1);
                 strDownloadFileName = strFilePath;
                 System.IO.Directory.CreateDirectory(strDownloadFileName);
 
-                if (strTempFilePath.CompareTo(@"\") == 0)
+                if (strLastChar.CompareTo(@"\") == 0)
                 {
                     strDownloadFileName += strDownloadUrl.Substring(strDownloadUrl.LastIndexOf("/") + 1);
                 }
@@ -321,9 +321,9 @@ namespace ElraRex
             return strFull.StartsWith(strBase, StringComparison.OrdinalIgnoreCase);
         }
 
-        private bool HttpUpload(string strFilePath, string strServerUrl, string strServerForder, string strCharterSet, string strLocation)
+        private bool HttpUpload(string strFilePath, string strServerUrl, string strServerFolder, string strCharacterSet, string strLocation)
         {
-            bool bReuslt = false;
+            bool bResult = false;
             FileStream oFileStream = null;
             System.Net.WebResponse oWebRes = null;
             try
@@ -333,17 +333,17 @@ namespace ElraRex
 
                 //기타 업로드 파라메터...
                 string strFileName = "";
-                string strFilderName = "";
+                string strFolderName = "";
 
 
                 System.IO.FileInfo oFileInfo = new System.IO.FileInfo(strFilePath);
 
                 //전송해야할 파일정보
-                strFileName = GetKorEncoding(Path.GetFileName(strFilePath), strCharterSet); 
+                strFileName = GetKorEncoding(Path.GetFileName(strFilePath), strCharacterSet); 
 
-                strFilderName = GetKorEncoding(strServerForder, strCharterSet);
+                strFolderName = GetKorEncoding(strServerFolder, strCharacterSet);
                 //파라메터 스트링 문자열 만들기..
-                string strParam = "?srcname=" + strFileName + "&srcpath=" + strFilderName + "&overwrite=yes&length=" + oFileInfo.Length + "&strLocation=" + strLocation;
+                string strParam = "?srcname=" + strFileName + "&srcpath=" + strFolderName + "&overwrite=yes&length=" + oFileInfo.Length + "&strLocation=" + strLocation;
 
                 //전송할 CGI URL
                 string strCgiUrl = strServerUrl + strParam;
@@ -403,12 +403,12 @@ namespace ElraRex
                 if (strResult.CompareTo("Success") == 0)
                 {
                     m_strFileUploadStatus = "S";
-                    bReuslt = true;
+                    bResult = true;
                 }
                 else
                 {
                     m_strFileUploadStatus = "F";
-                    bReuslt = false;
+                    bResult = false;
                 }
             }
             catch (Exception e)
@@ -416,7 +416,7 @@ namespace ElraRex
                 OnLogWriteFile("HttpUpload - Excption : " + e.Message.ToString());
                 Console.WriteLine("HttpUpload - Excption : " + e.Message.ToString());
                 m_strFileUploadStatus = "F";
-                bReuslt = false;
+                bResult = false;
             }
             finally
             {
@@ -425,7 +425,7 @@ namespace ElraRex
                 if (oFileStream != null) oFileStream.Close();
                 if (oWebRes != null) oWebRes.Close();
             }
-             return bReuslt;
+             return bResult;
         }
 
         private string GetUnderPath(string strFTPPath, ref int nStartPos)
@@ -570,18 +570,18 @@ namespace ElraRex
 
             string strResult = "F";
             string strPlayResult = "F";
-            string strTempFilePath = "";
+            string strLastChar = "";
             string strDownloadFileName = "";
 
             try
             {
                 OnLogWriteFile("HTTPDownloadAndRecording - " + strHttpServerUrl + ", " + strHttpDownloadPath);
 
-                strTempFilePath = strHttpDownloadPath.Substring(strHttpDownloadPath.Length - 1);
+                strLastChar = strHttpDownloadPath.Substring(strHttpDownloadPath.Length - 1);
                 strDownloadFileName = strHttpDownloadPath;
                 System.IO.Directory.CreateDirectory(strDownloadFileName);
 
-                if (strTempFilePath.CompareTo(@"\") == 0)
+                if (strLastChar.CompareTo(@"\") == 0)
                 {
                     strDownloadFileName += strHttpServerUrl.Substring(strHttpServerUrl.LastIndexOf("/") + 1);
                 }

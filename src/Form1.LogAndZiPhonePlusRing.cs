@@ -163,9 +163,9 @@ namespace ElraRex
                 LogFile.WriteLine("[" + strTime + "]  " + strMessage);                                  // LogFile에 한줄 작성, [시:분:초:밀리초]  메시지 형식으로 들어감.
                 LogFile.Close();                                                                        // Stream 종료
             }
-            catch (System.Exception Message)
+            catch (System.Exception ex)
             {
-                Console.WriteLine(Message.Message);                                                     // Exception 메시지 출력 '해당 Log를 쓰는데 Exception인 경우'
+                Console.WriteLine(ex.Message);                                                     // Exception 메시지 출력 '해당 Log를 쓰는데 Exception인 경우'
             }
         }
 
@@ -225,9 +225,9 @@ namespace ElraRex
                         {
                             ReadFile.Delete();
                         }
-                        catch (System.Exception Message)
+                        catch (System.Exception ex)
                         {
-                            Console.WriteLine("FileDel - " + Message.Message);
+                            Console.WriteLine("FileDel - " + ex.Message);
                             return bRet;
                         }
                     }
@@ -239,9 +239,9 @@ namespace ElraRex
                         {
                             WriteFile.MoveTo(ReadFilename);
                         }
-                        catch (System.Exception Message)
+                        catch (System.Exception ex)
                         {
-                            Console.WriteLine("FileMove - " + Message.Message);
+                            Console.WriteLine("FileMove - " + ex.Message);
                             return bRet;
                         }
                     }
@@ -249,9 +249,9 @@ namespace ElraRex
 
                 bRet = true;
             }
-            catch (System.Exception Message)
+            catch (System.Exception ex)
             {
-                Console.WriteLine("EncryptFile - " + Message.Message);
+                Console.WriteLine("EncryptFile - " + ex.Message);
             }
             finally
             {
@@ -313,9 +313,9 @@ namespace ElraRex
                         {
                             ReadFile.Delete();
                         }
-                        catch (System.Exception Message)
+                        catch (System.Exception ex)
                         {
-                            Console.WriteLine("FileDel - " + Message.Message);
+                            Console.WriteLine("FileDel - " + ex.Message);
                             return bRet;
                         }
                     }
@@ -327,9 +327,9 @@ namespace ElraRex
                         {
                             WriteFile.MoveTo(ReadFilename);
                         }
-                        catch (System.Exception Message)
+                        catch (System.Exception ex)
                         {
-                            Console.WriteLine("FileMove - " + Message.Message);
+                            Console.WriteLine("FileMove - " + ex.Message);
                             return bRet;
                         }
                     }
@@ -337,9 +337,9 @@ namespace ElraRex
 
                 bRet = true;
             }
-            catch (System.Exception Message)
+            catch (System.Exception ex)
             {
-                Console.WriteLine("DecryptFile - " + Message.Message);
+                Console.WriteLine("DecryptFile - " + ex.Message);
             }
             finally
             {
@@ -478,10 +478,10 @@ namespace ElraRex
 
                 strRet = strResult;
             }
-            catch (System.Exception Message)
+            catch (System.Exception ex)
             {
-                System.Console.WriteLine("GetHttpPage : " + Message.Message);
-                OnErrorLog(911, Message.Message);
+                System.Console.WriteLine("GetHttpPage : " + ex.Message);
+                OnErrorLog(911, ex.Message);
 
                 strRet = "";
             }
@@ -494,9 +494,9 @@ namespace ElraRex
             return strRet;
         }
 
-        public static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicError)
+        public static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
-            return sslPolicError == SslPolicyErrors.None;
+            return sslPolicyErrors == SslPolicyErrors.None;
         }
 
         private void ShowSettings()
@@ -808,10 +808,10 @@ namespace ElraRex
                             }
                         }
                     }
-                    catch (System.Exception Message)
+                    catch (System.Exception ex)
                     {
                         m_bIsBell = false;
-                        System.Console.WriteLine(Message.Message);
+                        System.Console.WriteLine(ex.Message);
                     }
                     break;
                 case 0:     // 벨 끊기

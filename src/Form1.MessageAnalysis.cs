@@ -168,21 +168,21 @@ namespace ElraRex
                 m_strMessageNoTemp = m_strMessageNo[6] = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strDownloadURL = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strRecordURL = m_strDownloadURL;
-                string strDwonload = GetMessageAnalysis(strMessageAnalysis, ref pipe);
+                string strDownloadMode = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 string strIsPlay = GetMessageAnalysis(strMessageAnalysis, ref pipe);
                 m_strDownloadPath = GetMessageAnalysis(strMessageAnalysis, ref pipe);
 			
                 if (m_strRecordURL.StartsWith("http://", StringComparison.Ordinal) || m_strRecordURL.StartsWith("https://", StringComparison.Ordinal))
                 {
-                    if (strDwonload.CompareTo("U") == 0)
+                    if (strDownloadMode.CompareTo("U") == 0)
                     {
                         m_bIsDownload = false;
                     }
-                    else if (strDwonload.CompareTo("D") == 0)
+                    else if (strDownloadMode.CompareTo("D") == 0)
                     {
                         m_bIsDownload = true;
                     }
-                    else if (strDwonload.CompareTo("L") == 0)
+                    else if (strDownloadMode.CompareTo("L") == 0)
                     {
                         m_bIsDownload = false;
                     }
@@ -613,17 +613,17 @@ namespace ElraRex
 															else
 																if (this.m_strCommand.CompareTo("USBT") == 0)
 																{
-																	string text = "F";
+																	string strResult = "F";
 																	if (this.m_strUseButton.CompareTo("U") == 0)
 																	{
 																		this.axZiPhonex1.SetPickUpDisable(0);
 																		if (this.axZiPhonex1.SetKeyPadUse(0))
 																		{
-																			text = "T";
+																			strResult = "T";
 																		}
 																		else
 																		{
-																			text = "F";
+																			strResult = "F";
 																		}
 																	}
 																	else
@@ -631,15 +631,15 @@ namespace ElraRex
 																		this.axZiPhonex1.SetPickUpDisable(1);
 																		if (this.axZiPhonex1.SetKeyPadUse(1))
 																		{
-																			text = "T";
+																			strResult = "T";
 																		}
 																		else
 																		{
-																			text = "F";
+																			strResult = "F";
 																		}
 																	}
 																	this.m_strCommandTemp = "USBT|" + this.m_strMessageVersion + "|";
-																	this.m_strSendMessage = "|" + text;
+																	this.m_strSendMessage = "|" + strResult;
 																	this.ServerSendMessage(this.m_strCommandTemp, this.m_strSendMessage, 16);
 																	return;
 																}
@@ -652,17 +652,17 @@ namespace ElraRex
 																	else
 																		if (this.m_strCommand.CompareTo("ZOUT") == 0)
 																		{
-																			string text = "104";
+																			string strResult = "104";
 																			if (OnLogOut())
 																			{
-																				text = "103";
+																				strResult = "103";
 																				SetOnOffBMP(false);
 																				SetOnOffBMPZ(false);
 																				m_bIsSetting = false;
 																			}
 																			
 																			this.m_strCommandTemp = "ZOUT|" + this.m_strMessageVersion + "|";
-																			this.m_strSendMessage = "|" + text;
+																			this.m_strSendMessage = "|" + strResult;
 																			this.ServerSendMessage(this.m_strCommandTemp, this.m_strSendMessage, 28);
 																			return;
 																		}

@@ -962,7 +962,7 @@ namespace ElraRex
             // upload and download threads can send too.
             mutex.WaitOne();
             Boolean bSend = false;
-            int data;
+            int nMessageNo;
 
             // Each reply slot (nPos) keeps the number of the server message it answers. If the
             // slot is empty, this message starts a new exchange and takes the next number from the
@@ -974,14 +974,14 @@ namespace ElraRex
                     // The counter is kept as a five-digit string. "00041" becomes 42 and is
                     // written back as "00042". Past 99999 it wraps to 0, so it always fits five
                     // characters.
-                    data = int.Parse(m_strMessageNoTemp) + 1;
+                    nMessageNo = int.Parse(m_strMessageNoTemp) + 1;
 
-                    if (data > 99999)
+                    if (nMessageNo > 99999)
                     {
-                        data = 0;
+                        nMessageNo = 0;
                     }
 
-                    m_strMessageNoTemp = String.Format("{0:00000}", data);
+                    m_strMessageNoTemp = String.Format("{0:00000}", nMessageNo);
                 }
                 catch (System.Exception)
                 {

@@ -61,9 +61,9 @@ namespace ElraRex
             
             m_strIsCallConnected = "S";
             string strTimeTemp = "";
-            String strBellTime = "";
+            String strConnectDate = "";
 
-            GetWindowTime(ref strBellTime, ref m_strConnectStartTime);
+            GetWindowTime(ref strConnectDate, ref m_strConnectStartTime);
 
             if (m_strBellIN.CompareTo("N") == 0)
             {
@@ -94,14 +94,14 @@ namespace ElraRex
 
             Console.WriteLine("axZiPhonex1_DevCallTry");
             m_bIsTelMode = true;
-            string strChanel = "";
+            string strChannel = "";
             if (m_bIsTelMode)
             {
-                strChanel = "T";
+                strChannel = "T";
             }
             else
             {
-                strChanel = "P";
+                strChannel = "P";
             }
 
             if (m_strCommand.CompareTo("PUPH") == 0) // pick up
@@ -144,7 +144,7 @@ namespace ElraRex
                     m_nIndexDB = GetDBLastIndex();
 
                     m_strCommandTemp = "CLNB|" + m_strMessageVersion + "|";
-                    m_strSendMessage = "|" + m_strHookOffMethode + "|" + m_strCustPhoneNo + "|" + strChanel;
+                    m_strSendMessage = "|" + m_strHookOffMethode + "|" + m_strCustPhoneNo + "|" + strChannel;
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 1);
                 }
             }
@@ -467,7 +467,7 @@ namespace ElraRex
             if (e.hookFlag == 1)
             {
                 m_bIsTelMode = false;
-                String strChanel = "P";
+                String strChannel = "P";
                 m_bIsTransfer = false; //IPMOD로 돌아오면 Transfer Event 끝남.
                 if (m_bIsCall)
                 {
@@ -505,7 +505,7 @@ namespace ElraRex
                         }
 
                         m_strCommandTemp = "HKON|" + m_strMessageVersion + "|";
-                        m_strSendMessage = "|" + m_strHookOnMethode + "|" + strChanel;
+                        m_strSendMessage = "|" + m_strHookOnMethode + "|" + strChannel;
 
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 2);
 
@@ -523,7 +523,7 @@ namespace ElraRex
                     else
                     {
                         m_strCommandTemp = "HKON|" + m_strMessageVersion + "|";
-                        m_strSendMessage = "|" + m_strHookOnMethode + "|" + strChanel;
+                        m_strSendMessage = "|" + m_strHookOnMethode + "|" + strChannel;
 
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 2);
                     }
@@ -557,7 +557,7 @@ namespace ElraRex
             {
                 m_bIsTelMode = true;
 
-                String strChanel = "T";
+                String strChannel = "T";
 
                 if (m_strCommand.CompareTo("CLNB") == 0)
                 {
@@ -595,7 +595,7 @@ namespace ElraRex
                         GetWindowTime(ref m_strCallStartDate, ref m_strCallStartTime);
 
                         m_strCommandTemp = "ANPH|" + m_strMessageVersion + "|";
-                        m_strSendMessage = "|" + m_strAnswerMethode + "|" + strChanel;
+                        m_strSendMessage = "|" + m_strAnswerMethode + "|" + strChannel;
 
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 3);
 

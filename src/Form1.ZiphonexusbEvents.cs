@@ -20,7 +20,7 @@ namespace ElraRex
     {
         private void axZiphonexusb1_DevConnect(object sender, AxZIPHONEXUSBLib._DZiphonexusbEvents_DevConnectEvent e)
         {
-            short nIsLocRec;
+            short nCodecSelect;
 
             OnLogWriteFile("axZiphonexusb1_DevConnect - " + e.nConnFlag.ToString() + ", szExt : " + e.szExt + ", szEid : " + e.szEid + ", szIP : " + e.szIP + ", szFW : " + e.szFW);
 
@@ -33,24 +33,24 @@ namespace ElraRex
 
                 // The default here is overwritten by the chain below. Any codec name not listed,
                 // including an empty one, selects 3, the same as MSG723.1.
-                nIsLocRec = 1;
+                nCodecSelect = 1;
                 if (m_strRecordCodec.CompareTo("G723.1") == 0)
                 {
-                    nIsLocRec = 1;
+                    nCodecSelect = 1;
                 }
                 else if (m_strRecordCodec.CompareTo("G711U") == 0)
                 {
-                    nIsLocRec = 2;
+                    nCodecSelect = 2;
                 }
                 else if (m_strRecordCodec.CompareTo("MSG723.1") == 0)
                 {
-                    nIsLocRec = 3;
+                    nCodecSelect = 3;
                 }
                 else
                 {
-                    nIsLocRec = 3;
+                    nCodecSelect = 3;
                 }
-                axZiphonexusb1.SetSelectCodec(nIsLocRec);
+                axZiphonexusb1.SetSelectCodec(nCodecSelect);
 
                 // Do-not-disturb is cleared on every connect, so the phone always comes up able to
                 // ring.
@@ -171,8 +171,8 @@ namespace ElraRex
             Console.WriteLine("axZiphonexusb1_DevCallConnected");
 
             m_strIsCallConnected = "S";      
-            String strTempTime = "";
-            GetWindowTime(ref strTempTime, ref m_strConnectStartTime);
+            String strConnectDate = "";
+            GetWindowTime(ref strConnectDate, ref m_strConnectStartTime);
 
             // For an inbound ring that is still unanswered ("N"), agent start and connect end are
             // stamped with the connect time. The hook-on handler overwrites the connect end time
