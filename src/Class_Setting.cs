@@ -10,6 +10,6 @@ namespace ElraRex
         /// <summary>
         /// Resolved once, on first use of the class, to a file beside the executable.
         /// </summary>
-        public static string textfile = Application.StartupPath.ToString() + "\\" + "Program_Settings.txt";
+        public static string textfile = Application.StartupPath + "\\" + "Program_Settings.txt";
     }
 }

@@ -309,7 +309,7 @@ namespace ElraRex
             }
             catch (Exception e)
             {
-                OnLogWriteFile("HttpDownload - Fail: " + e.Message.ToString());
+                OnLogWriteFile("HttpDownload - Fail: " + e.Message);
             }
             return bResult;
         }
@@ -413,8 +413,8 @@ namespace ElraRex
             }
             catch (Exception e)
             {
-                OnLogWriteFile("HttpUpload - Excption : " + e.Message.ToString());
-                Console.WriteLine("HttpUpload - Excption : " + e.Message.ToString());
+                OnLogWriteFile("HttpUpload - Excption : " + e.Message);
+                Console.WriteLine("HttpUpload - Excption : " + e.Message);
                 m_strFileUploadStatus = "F";
                 bResult = false;
             }
@@ -545,7 +545,7 @@ namespace ElraRex
                 {
                     if (m_strFTPDownloadLocalFolderName.Length == 0)
                     {
-                        m_strFTPDownloadLocalFolderName = GetStringFromString(Environment.SystemDirectory.ToString(), 0, 3) + "download\\";
+                        m_strFTPDownloadLocalFolderName = GetStringFromString(Environment.SystemDirectory, 0, 3) + "download\\";
                         m_strFTPDownloadLocalFolderName = m_strFTPDownloadLocalFolderName.Replace("\\", "/");
                     }
                     Directory.CreateDirectory(m_strFTPDownloadLocalFolderName);
@@ -553,7 +553,7 @@ namespace ElraRex
                 }
                 catch (Exception e)
                 {
-                    OnLogWriteFile("DownloadAndRecordingThread - Exception : " + e.Message.ToString());
+                    OnLogWriteFile("DownloadAndRecordingThread - Exception : " + e.Message);
                 }
             }
             else
@@ -696,7 +696,7 @@ namespace ElraRex
             }
             catch (Exception e)
             {
-                OnLogWriteFile("FTPDownloadAndRecording - Exception : " + e.Message.ToString());
+                OnLogWriteFile("FTPDownloadAndRecording - Exception : " + e.Message);
             }
 
             m_strCommandTemp = "RFDL|" + m_strMessageVersion + "|";
@@ -985,7 +985,7 @@ namespace ElraRex
                         }
                         catch (Exception e)
                         {
-                            OnLogWriteFile("StartSDRFUploadFile - Exception : " + e.Message.ToString());
+                            OnLogWriteFile("StartSDRFUploadFile - Exception : " + e.Message);
                             strMessageSuccess = "F";
                         }
                         m_strCommandTemp = "SDRF|" + m_strMessageVersion + "|";
@@ -1010,7 +1010,7 @@ namespace ElraRex
                         }
                         catch (Exception e)
                         {
-                            OnLogWriteFile("StartSDRFUploadFile - Exception : " + e.Message.ToString());
+                            OnLogWriteFile("StartSDRFUploadFile - Exception : " + e.Message);
                             strMessageSuccess = "F";
                         }
                         m_strCommandTemp = "SDRF|" + m_strMessageVersion + "|";

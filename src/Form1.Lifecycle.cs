@@ -516,7 +516,7 @@ namespace ElraRex
                 ServiceController[] services = ServiceController.GetServices();
                 foreach (ServiceController service in services)
                 {
-                    if (service.DisplayName.ToString() == "ElraRexService" && service.Status != ServiceControllerStatus.Running)
+                    if (service.DisplayName == "ElraRexService" && service.Status != ServiceControllerStatus.Running)
                     {
                         OnLogWriteFile("OnStartService Start");
                         service.Start();
@@ -539,7 +539,7 @@ namespace ElraRex
                 ServiceController[] services = ServiceController.GetServices();
                 foreach (ServiceController service in services)
                 {
-                    if (service.DisplayName.ToString() == "ElraRexService" && service.Status != ServiceControllerStatus.Stopped)
+                    if (service.DisplayName == "ElraRexService" && service.Status != ServiceControllerStatus.Stopped)
                     {
                         OnLogWriteFile("OnStopService Stop");
                         service.Stop();
@@ -855,7 +855,7 @@ namespace ElraRex
                     }
                     catch (Exception ex)
                     {
-                        OnLogWriteFile("OnLogOut ZiPhonePlus1 Exception - " + ex.Message.ToString());
+                        OnLogWriteFile("OnLogOut ZiPhonePlus1 Exception - " + ex.Message);
                     }
                 }
                 else if (m_nPhoneDevice == 2)
@@ -863,7 +863,7 @@ namespace ElraRex
                     try
                     {
                         axZiphonexusb1.SetKeyPadUse(1);
-                        axZiphonexusb1.SetFtpUse((short) 1, 0);
+                        axZiphonexusb1.SetFtpUse(1, 0);
                         axZiphonexusb1.SetPickupDisable(0);
                         // DND is reset only if it was turned on in this session.
                         if (m_bIsDND)
@@ -875,15 +875,15 @@ namespace ElraRex
                     }
                     catch (Exception ex)
                     {
-                        OnLogWriteFile("OnLogOut axZiphonexusb1 Exception - " + ex.Message.ToString());
+                        OnLogWriteFile("OnLogOut axZiphonexusb1 Exception - " + ex.Message);
                     }
                 }
                 else
                 {
                     try
                     {
-                        axZiPhonex1.SetKeyPadUse((short) 0);
-                        axZiPhonex1.SetFtpUse((short) 0);
+                        axZiPhonex1.SetKeyPadUse(0);
+                        axZiPhonex1.SetFtpUse(0);
                         axZiPhonex1.SetPickUpDisable(0);
                         if (m_bIsDND)
                         {
@@ -894,7 +894,7 @@ namespace ElraRex
                     }
                     catch (Exception ex)
                     {
-                        OnLogWriteFile("OnLogOut axZiPhonex1 Exception - " + ex.Message.ToString());
+                        OnLogWriteFile("OnLogOut axZiPhonex1 Exception - " + ex.Message);
                     }
                 }
 
@@ -917,7 +917,7 @@ namespace ElraRex
             {
                 try
                 {
-                    MessageBox.Show(Application.ProductName.ToString() + "'s already opened.");
+                    MessageBox.Show(Application.ProductName + "'s already opened.");
                     notifyIcon1.Visible = false;
                     notifyIcon1.Dispose();
                     currentProcess.Kill();

@@ -155,9 +155,9 @@ namespace ElraRex
 
             try
             {
-                System.IO.Directory.CreateDirectory(GetStringFromString(Environment.SystemDirectory.ToString(), 0, 3) + "IRLink\\Log\\" + strMonth); // 시스템 드라이브 + IRLink\\Log\\ + 연월 폴더 생성
+                System.IO.Directory.CreateDirectory(GetStringFromString(Environment.SystemDirectory, 0, 3) + "IRLink\\Log\\" + strMonth); // 시스템 드라이브 + IRLink\\Log\\ + 연월 폴더 생성
 
-                System.IO.StreamWriter LogFile = new System.IO.StreamWriter(GetStringFromString(Environment.SystemDirectory.ToString(), 0, 3) + "IRLink\\Log\\" + strMonth +
+                System.IO.StreamWriter LogFile = new System.IO.StreamWriter(GetStringFromString(Environment.SystemDirectory, 0, 3) + "IRLink\\Log\\" + strMonth +
                     "\\ElraRex_" + strDay + ".log", true);              // LogFile 생성 Stream
                                                                                                         // ElraRex_년월일.log 파일명이 생성됨.
                 LogFile.WriteLine("[" + strTime + "]  " + strMessage);                                  // LogFile에 한줄 작성, [시:분:초:밀리초]  메시지 형식으로 들어감.
@@ -703,7 +703,7 @@ namespace ElraRex
             }
 
             m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
-            m_strSendMessage = "|" + strZiPhoneStatus + "|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(), 0, 1);
+            m_strSendMessage = "|" + strZiPhoneStatus + "|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory, 0, 1);
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
         }
 

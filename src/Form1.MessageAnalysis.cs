@@ -351,7 +351,7 @@ namespace ElraRex
 			}
             else if (m_strCommand.CompareTo("TEST") == 0)
             {
-                System.Console.WriteLine(strMessageAnalysis.ToString());
+                System.Console.WriteLine(strMessageAnalysis);
             }
             return nError;
         }
@@ -477,11 +477,11 @@ namespace ElraRex
 				if (this.m_bIsFirstConnect)
 				{
 					this.m_strCommandTemp = "ZSET|" + this.m_strMessageVersion + "|";
-					this.m_strSendMessage = "|107|" + this.m_strMyPCIp + "|" + this.m_strZiPhoneVersion + "|" + this.m_strMyPhoneIp + "|" + this.m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(), 0, 1);
+					this.m_strSendMessage = "|107|" + this.m_strMyPCIp + "|" + this.m_strZiPhoneVersion + "|" + this.m_strMyPhoneIp + "|" + this.m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory, 0, 1);
 					this.ServerSendMessage(this.m_strCommandTemp, this.m_strSendMessage, 0);
 					return;
 				}
-                axZiPhonex1.SetCreateLog((short)1);
+                axZiPhonex1.SetCreateLog(1);
 				if (this.SettingZiPhone(true))
 				{
 					return;

@@ -35,7 +35,7 @@ namespace ElraRex
                             m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                             m_strSendMessage = '|' + "102" + '|' + m_strMyPCIp
                                              + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                             + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
+                                             + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory, 0, 1); // USERID
 
                             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                         }
@@ -44,7 +44,7 @@ namespace ElraRex
                             m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                             m_strSendMessage = '|' + "107" + '|' + m_strMyPCIp
                                              + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                             + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
+                                             + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory, 0, 1); // USERID
 
                             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                         }
@@ -59,7 +59,7 @@ namespace ElraRex
                     m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                     m_strSendMessage = '|' + "107" + '|' + m_strMyPCIp
                                     + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                    + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1); // USERID
+                                    + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory, 0, 1); // USERID
 
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                 }
@@ -338,7 +338,7 @@ namespace ElraRex
                         m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                         m_strSendMessage = '|' + "102" + '|' + m_strMyPCIp
                                          + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                         + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1);   // USERID
+                                         + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory, 0, 1);   // USERID
 
                         ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                     }
@@ -348,7 +348,7 @@ namespace ElraRex
                     m_strCommandTemp = "ZSET" + '|' + m_strMessageVersion + '|';
                     m_strSendMessage = '|' + "107" + '|' + m_strMyPCIp
                                     + '|' + m_strZiPhoneVersion + '|' + m_strMyPhoneIp
-                                    + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 1);   // USERID
+                                    + '|' + m_strMyPhoneNo + '|' + GetStringFromString(System.Environment.SystemDirectory, 0, 1);   // USERID
 
                     ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                 }
@@ -1158,7 +1158,7 @@ namespace ElraRex
             }
             catch (System.Exception ex)
             {
-                OnLogWriteFile("OnErrorSend : " + ex.Message.ToString());
+                OnLogWriteFile("OnErrorSend : " + ex.Message);
             }
 
         }

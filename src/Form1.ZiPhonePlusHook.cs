@@ -573,7 +573,7 @@ namespace ElraRex
 			// Takes the first three characters of the system directory, for example C:\, so
 			// recordings go under <drive>ZiPhone\yyyyMMdd\ on the system drive; CreateDirectory
 			// does nothing if the folder exists.
-			strPath = GetStringFromString(Environment.SystemDirectory.ToString(), 0, 3) + "ZiPhone\\" 
+			strPath = GetStringFromString(Environment.SystemDirectory, 0, 3) + "ZiPhone\\" 
 					+ String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + "\\";
 			Directory.CreateDirectory(strPath);
 			

@@ -219,7 +219,7 @@ namespace ElraRex
                 SetOnOffBMPZ(false);
 
                 m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
-                m_strSendMessage = "|102|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(),0,1);
+                m_strSendMessage = "|102|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory,0,1);
 
                 ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0); //Agent's ziphone error 
 
@@ -438,7 +438,7 @@ namespace ElraRex
             m_strZiPhoneVersion = e.ver;
 
             m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
-            m_strSendMessage = "|101|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(),0,1);
+            m_strSendMessage = "|101|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory,0,1);
 
             ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0); //Agent's ziphone check
             m_strCommand = "";

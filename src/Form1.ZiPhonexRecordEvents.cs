@@ -207,8 +207,8 @@ namespace ElraRex
 						m_strRecordLocalPath = GetRecordPath();
 						
 						// The relative path is the date folder plus the file name, for example
-						// "20240105\" + name. (char)92 is the backslash.
-						string strTempPath = String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + ((char)92).ToString(); //폴더생성
+						// "20240105\" + name.
+						string strTempPath = String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + "\\"; //폴더생성
 						// An existing file name is reused, so a repeated start within one call
 						// writes to the same file.
 						if(m_strRecordFileName.Length == 0)
@@ -245,7 +245,7 @@ namespace ElraRex
 						//녹취 경로 잡기
 						m_strRecordLocalPath = GetRecordPath();
 						
-						string strTempPath = String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + ((char)92).ToString(); //폴더생성
+						string strTempPath = String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + "\\"; //폴더생성
 						if(m_strRecordFileName.Length == 0)
 							m_strRecordFileName = GetRecordFileName();
 						strTempPath += m_strRecordFileName;
@@ -291,7 +291,7 @@ namespace ElraRex
 			System.DateTime dtNow = System.DateTime.Now;
 			// The first three characters of the system directory give the drive root, for example
 			// "C:\".
-			string strRecPath = GetStringFromString(System.Environment.SystemDirectory.ToString(), 0, 3) + "ZiPhone\\" + String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + ((char)92).ToString();
+			string strRecPath = GetStringFromString(System.Environment.SystemDirectory, 0, 3) + "ZiPhone\\" + String.Format("{0:0000}{1:00}{2:00}", dtNow.Year, dtNow.Month, dtNow.Day) + "\\";
 
 			string strRecordFileNameTemp = strFullPath.Substring(strRecPath.Length);
 			if(strRecordFileNameTemp != m_strRecordFileName)
@@ -634,7 +634,7 @@ namespace ElraRex
 			{
 				strTempData = "";
 				strTempData = GetStringFromString(strData, nStartPos + 1, 1);
-				if(strTempData == ((char)0).ToString() || strTempData == "")
+				if(strTempData == "\0" || strTempData == "")
 					return strReturnData;
 				if(strTempData.CompareTo("|") != 0)
 					strReturnData += strTempData;

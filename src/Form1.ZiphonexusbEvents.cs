@@ -62,7 +62,7 @@ namespace ElraRex
                 // before the reconnect does not steer the next call's hook or dial handling.
                 m_bIsFirstConnect = true;
                 m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
-                m_strSendMessage = "|101|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(), 0, 1);
+                m_strSendMessage = "|101|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory, 0, 1);
                 ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
                 m_strCommand = "";
 
@@ -95,7 +95,7 @@ namespace ElraRex
                 SetOnOffBMPZ(false);
 
                 m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
-                m_strSendMessage = "|102|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory.ToString(), 0, 1);
+                m_strSendMessage = "|102|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory, 0, 1);
                 ServerSendMessage(m_strCommandTemp, m_strSendMessage, 0);
 
                 // Reporting the disconnect to the server goes first; the 907 error is sent after
