@@ -107,7 +107,6 @@ namespace ElraRex
             xWidth = SystemInformation.WorkingArea.Left;
             width = SystemInformation.WorkingArea.Right;
 
-            float size = width / (float)this.Size.Width;
             xWidth = width - this.Size.Width;
 
             // Puts the form flush against the bottom-right corner of the working area, which

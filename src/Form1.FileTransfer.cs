@@ -23,8 +23,7 @@ namespace ElraRex
             {
 
                 GetWindowTime(ref m_strRecEndDate, ref m_strRecEndTime);
-                string strTempNowFolder = GetRecordPath();
-                string strRecordFile = e.szRecordRFile.Substring(strTempNowFolder.Length);
+                string strRecordFile = e.szRecordRFile.Substring(GetRecordPath().Length);
                 
 		        if(1 == e.nEvent)
                 {
@@ -350,9 +349,6 @@ namespace ElraRex
 
                 //더이상 사용안함.
                 oFileInfo = null;
-
-                //파일전송을 위한 임시 Boundry정보물
-                Guid oGuid = Guid.NewGuid();
 
                 //cgi request 
                 System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(strCgiUrl);

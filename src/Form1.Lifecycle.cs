@@ -178,31 +178,23 @@ namespace ElraRex
             InitializeComponent();
         }
 
-        private void LocationForm(bool bistop)
+        private void LocationForm(bool bIsTop)
         {
-            if (bistop)
+            if (bIsTop)
             {
                 var workingArea = Screen.PrimaryScreen.WorkingArea;
                 // The bar is a full-width strip 33 pixels high, docked to the top of the primary
                 // screen's working area. The version label is kept flush with its right edge.
-                var bounds = new Rectangle(0, 0, workingArea.Width, 33);
-                DesktopBounds = bounds;
-                Point versionLocation = default(Point);
-                versionLocation.Y = 0;
-                versionLocation.X = Size.Width - label_version.Size.Width;
-                label_version.Location = versionLocation;
+                DesktopBounds = new Rectangle(0, 0, workingArea.Width, 33);
+                label_version.Location = new Point(Size.Width - label_version.Size.Width, 0);
             }
             else
             {
                 var workingArea = Screen.PrimaryScreen.WorkingArea;
                 // Same strip docked to the bottom, for example at y = 1040 - 33 = 1007 when the
                 // working area ends at 1040.
-                Rectangle bounds = new Rectangle(0, workingArea.Bottom - 33, workingArea.Width, 33);
-                DesktopBounds = bounds;
-                Point versionLocation = default(Point);
-                versionLocation.Y = 0;
-                versionLocation.X = Size.Width - label_version.Size.Width;
-                label_version.Location = versionLocation;
+                DesktopBounds = new Rectangle(0, workingArea.Bottom - 33, workingArea.Width, 33);
+                label_version.Location = new Point(Size.Width - label_version.Size.Width, 0);
             }
         }
 
@@ -227,12 +219,8 @@ namespace ElraRex
                 // pixels. For example, a height of 33 becomes 85, raised so its bottom still meets
                 // the working area.
                 var workingArea = Screen.PrimaryScreen.WorkingArea;
-                Rectangle bounds = new Rectangle(0, workingArea.Bottom - 33, workingArea.Width, 33);
-                DesktopBounds = bounds;
-                Point versionLocation = default(Point);
-                versionLocation.Y = 0;
-                versionLocation.X = Size.Width - label_version.Size.Width;
-                label_version.Location = versionLocation;
+                DesktopBounds = new Rectangle(0, workingArea.Bottom - 33, workingArea.Width, 33);
+                label_version.Location = new Point(Size.Width - label_version.Size.Width, 0);
                 grownHeight = Size.Height + 52;
                 formLeft = workingRight - Size.Width;
                 Size = new Size(Size.Width, grownHeight);
@@ -454,8 +442,7 @@ namespace ElraRex
                                 notifyIcon1.Visible = false;
                                 notifyIcon1.Dispose();
                                 Process.Start(Application.StartupPath + "\\AutoUpgrade.exe");
-                                Process currentProcess = Process.GetCurrentProcess();
-                                currentProcess.Kill();
+                                Process.GetCurrentProcess().Kill();
                                 isUpdating = true;
                             }
 

@@ -994,8 +994,7 @@ namespace ElraRex
             // Wire layout: command|version| followed by the five-digit number, then the body.
             // Every body built in this file starts with '|' so its fields stay apart from the
             // number.
-            string sendstr = strCommand + m_strMessageNo[nPos] + strMsg;
-            m_ServerSocketTCP.SendMSG(sendstr);
+            m_ServerSocketTCP.SendMSG(strCommand + m_strMessageNo[nPos] + strMsg);
             bSend = true;
 
             Console.WriteLine("dev - " + m_strMessageNo[nPos]);

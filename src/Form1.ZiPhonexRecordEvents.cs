@@ -710,10 +710,7 @@ namespace ElraRex
 		/// </summary>
 		public void DelegateReceiveDataTCP(string strReceiveData)
 		{
-			DelegateTCPReceiveData receiveTCPDATA =
-				new DelegateTCPReceiveData(ReceiveDataTCP);
-			object [] receiveDataList ={strReceiveData};
-			this.Invoke(receiveTCPDATA, receiveDataList);                       //DATA 처리
+			this.Invoke(new DelegateTCPReceiveData(ReceiveDataTCP), new object[] { strReceiveData }); //DATA 처리
 		}
 	}
 

@@ -62,9 +62,7 @@ namespace ElraRex
                     byte[]  SendMsg;
                     // Surrounding whitespace is trimmed, and the text is sent as UTF-16
                     // little-endian with no length prefix or terminator.
-                    string strSendMsg = string.Format("{0}", strMSG.Trim());
-
-                    SendMsg = System.Text.Encoding.Unicode.GetBytes(strSendMsg);
+                    SendMsg = System.Text.Encoding.Unicode.GetBytes(strMSG.Trim());
                     TCPListenerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
 
                     m_ParentForm.OnLogWriteFile("Send - " + strMSG);
@@ -95,9 +93,7 @@ namespace ElraRex
                 if (TCPListenerAcceptSocket.Connected)
                 {
                     byte[]  SendMsg;
-                    string strSendMsg = string.Format("{0}", strMSG.Trim());
-
-                    SendMsg = System.Text.Encoding.Unicode.GetBytes(strSendMsg);
+                    SendMsg = System.Text.Encoding.Unicode.GetBytes(strMSG.Trim());
                     TCPListenerAcceptSocket.Send(SendMsg, 0, SendMsg.Length, 0);
                     return true;
                 }
