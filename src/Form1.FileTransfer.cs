@@ -129,7 +129,7 @@ namespace ElraRex
                 {
                     if (OnLogOut() == true)
                     {
-                        SetOnOffBMPZ(false);
+                        SetZiPhoneOnOffBMP(false);
                     }
                 }
               
@@ -238,7 +238,7 @@ namespace ElraRex
             {
                 if (OnLogOut() == true)
                 {
-                    SetOnOffBMPZ(false);
+                    SetZiPhoneOnOffBMP(false);
                 }
             }
         }

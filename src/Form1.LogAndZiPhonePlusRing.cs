@@ -91,7 +91,7 @@ namespace ElraRex
         }
 
         // On/Off 버튼에 대한 image 변경 처리
-        public void SetOnOffBMP(bool bIsOn)
+        public void SetCRMOnOffBMP(bool bIsOn)
         {
             if (bIsOn)
             {
@@ -108,7 +108,7 @@ namespace ElraRex
                 {
                     if (OnLogOut())
                     {
-                        SetOnOffBMPZ(false);
+                        SetZiPhoneOnOffBMP(false);
                     }
                 }
                 catch (System.Exception ex)
@@ -119,7 +119,7 @@ namespace ElraRex
             }
         }
 
-        public void SetOnOffBMPZ(bool bIsOn)
+        public void SetZiPhoneOnOffBMP(bool bIsOn)
         {
             if (bIsOn)
             {
@@ -616,7 +616,7 @@ namespace ElraRex
         }
 
         // Ziphone 연결 상태 체크 이벤트
-        // Ziphone X
+        // Ziphone2
         private void axZiPhonePlus1_DevConnect(object sender, AxZIPHONEPLUSLib._DZiPhonePlusEvents_DevConnectEvent e)
         {
             OnLogWriteFile("axZiPhonePlus1_DevConnect - " + e.cntFlag.ToString());
@@ -658,7 +658,7 @@ namespace ElraRex
                 strZiPhoneStatus = "101";
                 m_bIsFirst = true;
 
-                SetOnOffBMPZ(true);
+                SetZiPhoneOnOffBMP(true);
 
 #if!UseZiPhone2
                 axIrLinkMedia1.Visible = true;
@@ -697,7 +697,7 @@ namespace ElraRex
             }
             else
             {
-                SetOnOffBMPZ(false);
+                SetZiPhoneOnOffBMP(false);
                 strZiPhoneStatus = "102";
                 OnErrorSend(912, "");
             }
@@ -757,7 +757,7 @@ namespace ElraRex
             }
         }
 
-        //Ziphone X
+        // Ziphone2
         private void axZiPhonePlus1_DevBell(object sender, AxZIPHONEPLUSLib._DZiPhonePlusEvents_DevBellEvent e)
         {
             OnLogWriteFile("axZiPhonePlus1_DevBell - " + e.bellFlag.ToString());
@@ -841,7 +841,7 @@ namespace ElraRex
             }
         }
 
-        // Ziphone X
+        // Ziphone2
         private void axZiPhonePlus1_DevCidData(object sender, AxZIPHONEPLUSLib._DZiPhonePlusEvents_DevCidDataEvent e)
         {
             OnLogWriteFile("axZiPhonePlus1_DevCidData - " + e.szPhoneNum.ToString());
@@ -858,7 +858,7 @@ namespace ElraRex
             m_bIsGetCIDForAutoAns = true;
         }
 
-        // Ziphone X
+        // Ziphone2
         private void axZiPhonePlus1_DevCidDataJpn(object sender, AxZIPHONEPLUSLib._DZiPhonePlusEvents_DevCidDataJpnEvent e)
         {
             OnLogWriteFile("axZiPhonePlus1_DevCidDataJpn - " + e.szPhoneNum.ToString());

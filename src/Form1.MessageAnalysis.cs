@@ -423,7 +423,7 @@ namespace ElraRex
 			{
 				if (nError == 0)
 				{
-					SetOnOffBMP(true);
+					SetCRMOnOffBMP(true);
 					
 					if (m_nPhoneDevice == 1)
 					{
@@ -656,8 +656,8 @@ namespace ElraRex
 																			if (OnLogOut())
 																			{
 																				strResult = "103";
-																				SetOnOffBMP(false);
-																				SetOnOffBMPZ(false);
+																				SetCRMOnOffBMP(false);
+																				SetZiPhoneOnOffBMP(false);
 																				m_bIsSetting = false;
 																			}
 																			

@@ -287,8 +287,8 @@ namespace ElraRex
                 if (OnLogOut())
                 {
                     strResult = "103";
-                    SetOnOffBMP(false);
-                    SetOnOffBMPZ(false);
+                    SetCRMOnOffBMP(false);
+                    SetZiPhoneOnOffBMP(false);
                     m_bIsSetting = false;
                 }
 
@@ -496,8 +496,8 @@ namespace ElraRex
                 if (OnLogOut())
                 {
                     strResult = "103";
-                    SetOnOffBMP(false);
-                    SetOnOffBMPZ(false);
+                    SetCRMOnOffBMP(false);
+                    SetZiPhoneOnOffBMP(false);
                     m_bIsSetting = false;
                     // Clearing m_bIsFirst makes the next ZSET create the device again instead of
                     // only sending the reconnect reply.

@@ -202,7 +202,7 @@ namespace ElraRex
                 axZiPhonex1.SetSelectCodec(tmpSel);
                 axZiPhonex1.IsDNDmode();
 
-                SetOnOffBMPZ(true); //상태를 표시하는 쓰로드를 켜는 차수이다.
+                SetZiPhoneOnOffBMP(true); //상태를 표시하는 쓰로드를 켜는 차수이다.
 
                 m_bIsFirstConnect = true;
 
@@ -216,7 +216,7 @@ namespace ElraRex
             else if (e.nCon == 3) // 연결이 끊어 졌ㅅ브니다.
             {
 
-                SetOnOffBMPZ(false);
+                SetZiPhoneOnOffBMP(false);
 
                 m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
                 m_strSendMessage = "|102|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory,0,1);

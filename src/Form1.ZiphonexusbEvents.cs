@@ -56,7 +56,7 @@ namespace ElraRex
                 // ring.
                 axZiphonexusb1.SetDND(0);
 
-                SetOnOffBMPZ(true);
+                SetZiPhoneOnOffBMP(true);
 
                 // m_strCommand is cleared after the connect report so that a command left from
                 // before the reconnect does not steer the next call's hook or dial handling.
@@ -92,7 +92,7 @@ namespace ElraRex
                 m_strMyPhoneNo = m_strEndPoint = e.szExt;
                 m_strZiPhoneVersion = e.szFW;
 
-                SetOnOffBMPZ(false);
+                SetZiPhoneOnOffBMP(false);
 
                 m_strCommandTemp = "ZSET|" + m_strMessageVersion + "|";
                 m_strSendMessage = "|102|" + m_strMyPCIp + "|" + m_strZiPhoneVersion + "|" + m_strMyPhoneIp + "|" + m_strMyPhoneNo + "|" + GetStringFromString(Environment.SystemDirectory, 0, 1);

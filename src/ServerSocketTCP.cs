@@ -189,7 +189,7 @@ namespace ElraRex
                             m_ParentForm.OnErrorLog(909, "ReadingServerSocket : Connect Error");   
                             // The form's pictures and the log-out are changed on the UI thread, as
                             // the received data is handled there.
-                            m_ParentForm.Invoke(new MethodInvoker(delegate { m_ParentForm.SetOnOffBMP(false); }));
+                            m_ParentForm.Invoke(new MethodInvoker(delegate { m_ParentForm.SetCRMOnOffBMP(false); }));
                             break;
                         }
                     }
@@ -201,7 +201,7 @@ namespace ElraRex
                         // the console, and reading goes on.
                         if(!serverSocket.Connected)
                         {
-                            m_ParentForm.Invoke(new MethodInvoker(delegate { m_ParentForm.SetOnOffBMP(false); }));
+                            m_ParentForm.Invoke(new MethodInvoker(delegate { m_ParentForm.SetCRMOnOffBMP(false); }));
                             m_ParentForm.OnErrorLog(909, "ReadingServerSocket Exception : " + e.Message);   
                             break;
                         }
