@@ -197,7 +197,7 @@ namespace MYClass
             }
         }
 
-        public void MsAccesClose()
+        public void MsAccessClose()
         {
             lock (m_Lock)
             {

@@ -805,7 +805,7 @@ namespace ElraRex
                 Thread.Sleep(1000);
                 if (m_CMyMdb != null)
                 {
-                    m_CMyMdb.MsAccesClose();
+                    m_CMyMdb.MsAccessClose();
                 }
 
 
@@ -833,7 +833,7 @@ namespace ElraRex
             {
                 if (m_nPhoneDevice == 3)
                 {
-                    m_bIsFirst = false;
+                    m_bIsZiPhone2Connected = false;
                     m_strAutoAnsUse = "N";
                     try
                     {

@@ -656,7 +656,7 @@ namespace ElraRex
                 }
 
                 strZiPhoneStatus = "101";
-                m_bIsFirst = true;
+                m_bIsZiPhone2Connected = true;
 
                 SetZiPhoneOnOffBMP(true);
 

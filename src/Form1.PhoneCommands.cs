@@ -321,7 +321,7 @@ namespace ElraRex
                 #region "First Connceting when run ElraRex"
                 // The device is created only on the first ZSET. Later ZSETs only repeat the 107
                 // registration reply.
-                if (!m_bIsFirst)
+                if (!m_bIsZiPhone2Connected)
                 {
                     if (axZiPhonePlus1.CreateDevice() == true)
                     {
@@ -499,9 +499,9 @@ namespace ElraRex
                     SetCRMOnOffBMP(false);
                     SetZiPhoneOnOffBMP(false);
                     m_bIsSetting = false;
-                    // Clearing m_bIsFirst makes the next ZSET create the device again instead of
-                    // only sending the reconnect reply.
-                    m_bIsFirst = false;
+                    // Clearing m_bIsZiPhone2Connected makes the next ZSET create the device again
+                    // instead of only sending the reconnect reply.
+                    m_bIsZiPhone2Connected = false;
                 }
 
                 m_strCommandTemp = "ZOUT" + '|' + m_strMessageVersion + '|';

@@ -93,7 +93,7 @@ namespace ElraRex
         private bool m_bIsMonitor = false;
         private bool m_bIsAdminDownload = false;
         private bool m_bIsBell = false;
-        private bool m_bIsFirst = false;
+        private bool m_bIsZiPhone2Connected = false;
         private bool m_bIsTransfer = false;
         private bool m_bIsGetCIDForAutoAns = false;
         #endregion
