@@ -1,5 +1,3 @@
-#region
-
 using AxFtpCientOCXLib;
 using AxIRLINKCLIENTSOCKETLib;
 using AxIrClientLib;
@@ -22,9 +20,6 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using ElraRex.Properties;
-using p = ElraRex.Properties.Resources;
-
-#endregion
 
 namespace ElraRex
 {
@@ -257,11 +252,11 @@ namespace ElraRex
         {
             // Menu items 2 and 5 keep their designer text, and only the listed indices are
             // localised.
-            contextMenuStrip1.Items[0].Text = p.menu_top;
-            contextMenuStrip1.Items[1].Text = p.menu_bottom;
-            contextMenuStrip1.Items[3].Text = p.menu_show;
-            contextMenuStrip1.Items[4].Text = p.menu_hide;
-            contextMenuStrip1.Items[6].Text = p.menu_end;
+            contextMenuStrip1.Items[0].Text = Resources.menu_top;
+            contextMenuStrip1.Items[1].Text = Resources.menu_bottom;
+            contextMenuStrip1.Items[3].Text = Resources.menu_show;
+            contextMenuStrip1.Items[4].Text = Resources.menu_hide;
+            contextMenuStrip1.Items[6].Text = Resources.menu_end;
             // A second instance kills itself here before any settings, sockets or database are
             // touched.
             IsAppRunning();
@@ -433,7 +428,7 @@ namespace ElraRex
                         {
                             // Any answer other than No, including closing the dialog, starts the
                             // upgrade.
-                            if ((MessageBox.Show(p.UpdateMessage + "\r\n" + p.UpdateMessage_sub, "ElraRex update", MessageBoxButtons.YesNo)) != DialogResult.No)
+                            if ((MessageBox.Show(Resources.UpdateMessage + "\r\n" + Resources.UpdateMessage_sub, "ElraRex update", MessageBoxButtons.YesNo)) != DialogResult.No)
                             {
                                 // The helper service is stopped before AutoUpgrade.exe runs, and
                                 // this process then kills itself. Returning true makes Form1_Load
@@ -479,7 +474,7 @@ namespace ElraRex
                     OnLogWriteFile("CheckVersion Exception - " + ex.Message);
                     errorCount++;
                     OnLogWriteFile("Update Count : " + errorCount.ToString());
-                    if ((MessageBox.Show(p.UpdateRetryMessage + "\r\n" + p.UpdateRetryMessage_sub, "ElraRex update",
+                    if ((MessageBox.Show(Resources.UpdateRetryMessage + "\r\n" + Resources.UpdateRetryMessage_sub, "ElraRex update",
                         MessageBoxButtons.YesNo)) == DialogResult.No)
                     {
                         retry = false;
